@@ -813,7 +813,7 @@ namespace DalriZo.Forms
             {
                 // Any exception from the check is shown to the cashier.
                 await UpdateService.CheckForUpdates(
-                    silent: true);
+                    silent: false);
             }
             catch (Exception ex)
             {
@@ -882,7 +882,7 @@ namespace DalriZo.Forms
         {
             try
             {
-                var updateAvailable = await UpdateService.CheckForUpdates(silent: false);
+                var updateAvailable = await UpdateService.CheckForUpdates(silent: true);
                 if (updateAvailable)
                 {
                     btnCheckUpdates.Text = "Update Available";

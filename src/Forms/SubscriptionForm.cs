@@ -17,7 +17,7 @@ namespace DalriZo.Forms;
 
 public partial class SubscriptionForm : Form
 {
-    private const string BaseUrl = "https://pos-licensing.example/pos_api/";
+    private static string BaseUrl => ServerSettings.LicensingBaseUrl;
     /// <summary>
     /// One static HttpClient is shared by every instance of this form, so each payment attempt
     /// reuses it instead of creating a client per request.

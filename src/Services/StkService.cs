@@ -80,7 +80,7 @@ namespace DalriZo.Services
                 var request =
                     new HttpRequestMessage(
                         HttpMethod.Post,
-                        "https://api.safaricom.co.ke/mpesa/stkpush/v1/processrequest");
+                        ServerSettings.MpesaBaseUrl + "/mpesa/stkpush/v1/processrequest");
 
                 request.Headers.Authorization =
                     new AuthenticationHeaderValue(
@@ -153,7 +153,7 @@ namespace DalriZo.Services
                 var request =
                     new HttpRequestMessage(
                         HttpMethod.Get,
-                        "https://api.safaricom.co.ke/oauth/v1/generate?grant_type=client_credentials");
+                        ServerSettings.MpesaBaseUrl + "/oauth/v1/generate?grant_type=client_credentials");
 
                 request.Headers.Authorization =
                     new AuthenticationHeaderValue(
@@ -221,7 +221,7 @@ namespace DalriZo.Services
                 var request =
                     new HttpRequestMessage(
                         HttpMethod.Post,
-                        "https://api.safaricom.co.ke/mpesa/stkpushquery/v1/query");
+                        ServerSettings.MpesaBaseUrl + "/mpesa/stkpushquery/v1/query");
 
                 request.Headers.Authorization =
                     new AuthenticationHeaderValue(
