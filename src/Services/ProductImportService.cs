@@ -271,11 +271,9 @@ namespace DalriZo.Services
                                 productId,
                                 stockDelta,
                                 movementType: "IMPORT_ADJUSTMENT",
-                                createdByUserId: userId,
-                                reference: importBatch,
-                                notes: "Product Excel Stock Adjustment - " + importBatch,
-                                adjustmentReasonId: null,
-                                supplierPaymentId: null
+                                userId: userId,
+                                referenceNumber: importBatch,
+                                remarks: "Product Excel Stock Adjustment - " + importBatch
                             );
                         }
 
@@ -333,11 +331,9 @@ namespace DalriZo.Services
                             productIdInserted,
                             stock,
                             movementType: "IMPORT",
-                            createdByUserId: userId,
-                            reference: importBatch,
-                            notes: "Product Excel Import - " + importBatch,
-                            adjustmentReasonId: null,
-                            supplierPaymentId: null
+                            userId: userId,
+                            referenceNumber: importBatch,
+                            remarks: "Product Excel Import - " + importBatch
                         );
                     }
 

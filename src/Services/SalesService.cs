@@ -242,9 +242,9 @@ namespace DalriZo.Services
                             quantityChange: -item.Quantity,
                             movementType: "SALE",
                             userId: userId,
-                            referenceId: newSaleId,
+                            saleId: newSaleId,
                             referenceNumber: newSaleId.ToString(),
-                            notes: $"Sale #{newSaleId}"
+                            remarks: $"Sale #{newSaleId}"
                         );
                     }
                 }
@@ -678,9 +678,9 @@ namespace DalriZo.Services
                             quantityChange: item.Quantity,
                             movementType: "SALE_REVERSAL",
                             userId: userId,
-                            referenceId: saleId,
+                            saleId: saleId,
                             referenceNumber: saleId.ToString(),
-                            notes: $"Sale #{saleId} deleted and stock reversed.");
+                            remarks: $"Sale #{saleId} deleted and stock reversed.");
                     }
                 }
 
@@ -1044,9 +1044,9 @@ SELECT last_insert_rowid();",
                             quantityChange: -item.Quantity,
                             movementType: "SALE",
                             userId: userId,
-                            referenceId: newSaleId,
+                            saleId: newSaleId,
                             referenceNumber: newSaleId.ToString(),
-                            notes: $"Manual Sale #{newSaleId}"
+                            remarks: $"Manual Sale #{newSaleId}"
                         );
                     }
                 }

@@ -295,7 +295,7 @@ WHERE Id = @ProductId;
 					userId: currentUser.Id,
 					purchaseId: purchaseId,
 					referenceNumber: purchaseNumber,
-					notes: $"Supplier Purchase - {purchaseNumber}"
+					remarks: $"Supplier Purchase - {purchaseNumber}"
 				);
 			}
 
@@ -677,7 +677,7 @@ WHERE PurchaseId = @PurchaseId
 					userId: currentUser.Id,
 					purchaseId: supplierPurchaseId,
 					referenceNumber: purchaseNumber,
-					notes: $"Purchase Reversal - {purchaseNumber}"
+					remarks: $"Purchase Reversal - {purchaseNumber}"
 				);
 			}
 
