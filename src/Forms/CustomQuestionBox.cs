@@ -1,0 +1,18 @@
+/*
+ * Asks a Yes/No question in a modal dialog, using the dialog form of CustomMessageBox.
+ */
+namespace DalriZo.Forms
+{
+    public static class CustomQuestionBox
+    {
+        /// <summary>
+        /// Shows the question and returns DialogResult.Yes, or DialogResult.No when the user
+        /// answers No, presses Escape or closes the window.
+        /// </summary>
+        public static DialogResult ShowBox(string title, string message)
+        {
+            using var dialog = new CustomDialogForm(title, message, Color.FromArgb(25, 118, 210), "?", true);
+            return dialog.ShowDialog() == DialogResult.Yes ? DialogResult.Yes : DialogResult.No;
+        }
+    }
+}

@@ -1,0 +1,29 @@
+/*
+ * Holds the shared fonts and colours of the report screens. The values are created once and
+ * shared by many controls, so they are never disposed.
+ */
+namespace DalriZo.UI
+{
+    public static class UiTheme
+    {
+        /// <summary>
+        /// Large bold font for the totals shown under a report.
+        /// </summary>
+        public static Font FontBigTotal { get; } = new Font("Segoe UI", 16F, FontStyle.Bold);
+
+        /// <summary>
+        /// Main brand blue, also used for grid selection.
+        /// </summary>
+        public static Color Primary { get; } = Color.FromArgb(25, 118, 210);
+
+        /// <summary>
+        /// Darker brand blue, also used for grid headers.
+        /// </summary>
+        public static Color PrimaryDark { get; } = Color.FromArgb(13, 71, 161);
+
+        /// <summary>
+        /// Green accent used for positive results such as net income.
+        /// </summary>
+        public static Color Secondary { get; } = Color.FromArgb(46, 125, 50);
+    }
+}
