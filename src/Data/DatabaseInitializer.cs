@@ -2140,7 +2140,7 @@ FROM UnpaidSaleItems;
             }
         }
 
-        private static string HashPassword(string password)
+        internal static string HashPassword(string password)
         {
             using (SHA256 sha256 = SHA256.Create())
             {

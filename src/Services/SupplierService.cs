@@ -317,7 +317,7 @@ namespace DalriZo.Services
         /// 345678" is already 12 digits starting with 254, so it is kept. Every other length
         /// throws. Input that is blank or has no digits gives null.
         /// </summary>
-        private static string NormalizePhone(string phone)
+        internal static string NormalizePhone(string phone)
         {
             if (string.IsNullOrWhiteSpace(phone)) return null;
 
