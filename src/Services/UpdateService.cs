@@ -53,7 +53,6 @@ namespace DalriZo.Services
             {
                 progress.Show();
                 await DownloadAsync(installerUri, installer, progress);
-                progress.UpdateStatus("Starting the installer...");
             }
 
             Process.Start(installer);
