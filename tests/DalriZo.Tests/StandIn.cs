@@ -1,0 +1,67 @@
+/*
+ * Test support: starts one stand-in from stubs/ (python3) on a free 127.0.0.1 port with its own
+ * data folder, waits until it listens, and stops it and deletes the folder on Dispose.
+ */
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+
+namespace DalriZo.Tests
+{
+    public sealed class StandIn : IDisposable
+    {
+        private readonly Process _process;
+
+        /// <summary>The stand-in's address, http://127.0.0.1:port.</summary>
+        public string Url { get; }
+
+        /// <summary>The folder the stand-in reads and records its files in.</summary>
+        public string DataDir { get; } = Path.Combine(Path.GetTempPath(), "dalrizo-stand-in-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>Starts stubs/script with --port and --data (or dataOption) plus extra arguments.</summary>
+        public StandIn(string script, string extraArgs = "", string dataOption = "--data")
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Url = $"http://127.0.0.1:{port}";
+            Directory.CreateDirectory(DataDir);
+
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "stubs", script)))
+                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar)) ?? throw new FileNotFoundException(script);
+
+            _process = Process.Start(new ProcessStartInfo(
+                "python3",
+                $"\"{Path.Combine(dir, "stubs", script)}\" --port {port} {dataOption} \"{DataDir}\" {extraArgs}")
+            {
+                UseShellExecute = false,
+                RedirectStandardError = true
+            })!;
+            _process.BeginErrorReadLine();
+
+            for (int i = 0; i < 100; i++)
+            {
+                try
+                {
+                    using var client = new TcpClient("127.0.0.1", port);
+                    return;
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+
+            throw new TimeoutException(script + " did not start.");
+        }
+
+        public void Dispose()
+        {
+            _process.Kill();
+            _process.WaitForExit();
+            Directory.Delete(DataDir, true);
+        }
+    }
+}
