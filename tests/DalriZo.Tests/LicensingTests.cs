@@ -28,43 +28,54 @@ namespace DalriZo.Tests
             _updates.Dispose();
         }
 
-        /// <summary>Pumps messages until the label shows the text or ten seconds pass.</summary>
-        private static void WaitForText(Control label, string text)
+        /// <summary>
+        /// Runs the form's await continuations on the test thread. Mono's WinForms context posts them
+        /// to the thread that first created a control, which may be an earlier test's thread.
+        /// </summary>
+        private sealed class TestThreadContext : SynchronizationContext
         {
-            for (int i = 0; i < 500 && label.Text != text; i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
+            private readonly System.Collections.Concurrent.BlockingCollection<Action> _work = new();
 
-            Assert.Equal(text, label.Text);
+            public override void Post(SendOrPostCallback d, object? state) => _work.Add(() => d(state));
+
+            /// <summary>Runs posted work until the label shows the text or thirty seconds pass.</summary>
+            public void RunUntil(Control label, string text)
+            {
+                for (int i = 0; i < 300 && label.Text != text; i++)
+                {
+                    if (_work.TryTake(out var work, 100))
+                        work();
+                }
+
+                Assert.Equal(text, label.Text);
+            }
         }
 
         [Fact]
         public void Subscription_payment_is_refused_and_restore_finds_no_licence()
         {
-            // The form's awaits resume through the WinForms context, which DoEvents pumps.
             var previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            using var form = new SubscriptionForm();
+            form.Show();
+            form.Controls.Find("txtBusinessName", true)[0].Text = "Test Shop";
+            form.Controls.Find("txtPhone", true)[0].Text = "0700000000";
+            var status = form.Controls.Find("lblStatus", true)[0];
+            var context = new TestThreadContext();
+            SynchronizationContext.SetSynchronizationContext(context);
+
             try
             {
-                using var form = new SubscriptionForm();
-                form.Show();
-                form.Controls.Find("txtBusinessName", true)[0].Text = "Test Shop";
-                form.Controls.Find("txtPhone", true)[0].Text = "0700000000";
-                var status = form.Controls.Find("lblStatus", true)[0];
-
                 ((Button)form.Controls.Find("btnPay", true)[0]).PerformClick();
-                WaitForText(status, "Failed to send STK.");
-
-                ((Button)form.Controls.Find("btnRestore", true)[0]).PerformClick();
-                Assert.Equal("No valid license found. Please make payment.", status.Text);
-                Assert.False(LicenseService.ValidateFullLicense(out _));
+                context.RunUntil(status, "Failed to send STK.");
             }
             finally
             {
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
+
+            ((Button)form.Controls.Find("btnRestore", true)[0]).PerformClick();
+            Assert.Equal("No valid license found. Please make payment.", status.Text);
+            Assert.False(LicenseService.ValidateFullLicense(out _));
         }
 
         [Fact]
