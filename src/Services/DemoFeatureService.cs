@@ -24,13 +24,13 @@ namespace DalriZo.Services
         }
 
         /// <summary>
-        /// Marks a locked feature's button with a lock before its text. The button stays enabled,
-        /// so its click handler still runs and shows the upgrade prompt.
+        /// Greys the text of a locked feature's button. The button stays enabled, so its click
+        /// handler still runs and shows the upgrade prompt.
         /// </summary>
         public static void ApplyLockIndicator(Button button, DemoFeature feature)
         {
             if (!IsAllowed(feature))
-                button.Text = "🔒 " + button.Text;
+                button.ForeColor = Color.Gray;
         }
     }
 }

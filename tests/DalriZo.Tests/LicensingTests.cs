@@ -94,7 +94,7 @@ namespace DalriZo.Tests
 
             using var button = new Button { Text = "Export" };
             DemoFeatureService.ApplyLockIndicator(button, DemoFeature.PdfExport);
-            Assert.NotEqual("Export", button.Text);
+            Assert.Equal(System.Drawing.Color.Gray, button.ForeColor);
             Assert.True(button.Enabled);
         }
 
