@@ -1,0 +1,35 @@
+/*
+ * Test support: rows the tests need, saved through the program's own services.
+ */
+using DalriZo.Models;
+using DalriZo.Services;
+
+namespace DalriZo.Tests
+{
+    public static class TestData
+    {
+        /// <summary>Registers a user through AuthService with the password "secret".</summary>
+        public static User User(string name = "admin", string role = "Admin")
+        {
+            var user = new User
+            {
+                Username = name,
+                Role = role,
+                BusinessName = "Test Shop",
+                BusinessLocation = "Nairobi",
+                PhoneNumber = "0712345678",
+                BusinessProfileCompleted = true
+            };
+            AuthService.Register(user, "secret");
+            return user;
+        }
+
+        /// <summary>Adds a product through ProductService as the given admin and returns it with its id.</summary>
+        public static Product Product(User admin, string barcode = "1001", int stock = 10, decimal price = 100m)
+        {
+            var product = new Product { Name = "Item " + barcode, Barcode = barcode, BuyingPrice = price / 2, Price = price, Stock = stock };
+            product.Id = ProductService.AddProductAndGetId(admin, product);
+            return product;
+        }
+    }
+}
