@@ -54,13 +54,11 @@ namespace DalriZo.Forms
             LoadProducts();
 
             txtSearch.TextChanged += (s, e) => LoadProducts();
-            dgvProducts.SelectionChanged += (s, e) =>
-            {
-                if (SelectedProduct() is ProductRow row)
-                {
-                    ShowInEditor(row);
-                }
-            };
+            dgvProducts.DataBindingComplete += (s, e) => ConfigureGrid();
+            dgvProducts.SelectionChanged += (s, e) => ShowInEditor(SelectedProduct());
+
+            // Showing the form selects the first row; the editor starts on a new product instead.
+            Shown += (s, e) => dgvProducts.ClearSelection();
         }
 
         /// <summary>
@@ -70,9 +68,9 @@ namespace DalriZo.Forms
         {
             var items = new List<KeyValuePair<int, string>> { new(0, "(none)") };
 
-            foreach (dynamic c in CategoryService.GetAllCategories())
+            foreach (var category in CategoryService.GetAllCategories())
             {
-                items.Add(new(Convert.ToInt32(c.Id), c.Name?.ToString() ?? ""));
+                items.Add(new(category.Id, category.Name));
             }
 
             cmbCategory.DataSource = items;
@@ -82,6 +80,7 @@ namespace DalriZo.Forms
 
         /// <summary>
         /// Lists the products matching the search box (all when it is blank) and empties the editor.
+        /// The editor follows the grid's selection: a selected row is edited, no selection adds.
         /// </summary>
         private void LoadProducts()
         {
@@ -106,7 +105,15 @@ namespace DalriZo.Forms
             }
 
             dgvProducts.DataSource = rows;
+            ShowInEditor(null);
+        }
 
+        /// <summary>
+        /// Runs after every binding (the grid binds again when it is first shown): hides the ids,
+        /// names the columns and starts with no row selected, so the editor holds a new product.
+        /// </summary>
+        private void ConfigureGrid()
+        {
             foreach (var hidden in new[] { "Id", "CategoryId", "LastSupplierId" })
             {
                 dgvProducts.Columns[hidden].Visible = false;
@@ -118,10 +125,9 @@ namespace DalriZo.Forms
             dgvProducts.Columns["UnitOfMeasure"].HeaderText = "Unit";
             dgvProducts.Columns["IsActive"].HeaderText = "Active";
             dgvProducts.ClearSelection();
-
-            ShowInEditor(null);
         }
 
+        /// <summary>The selected row's product, or null when no row is selected.</summary>
         private ProductRow? SelectedProduct()
         {
             return dgvProducts.SelectedRows.Count == 1

@@ -35,6 +35,7 @@ namespace DalriZo.Forms
         {
             InitializeComponent();
             DataGridViewTheme.Apply(dgvReport);
+            dgvReport.DataBindingComplete += (s, e) => FormatAmounts();
 
             navigation.BuildNavigation(Reports);
             navigation.ReportChanged += (s, report) => ShowReport(report);
@@ -89,16 +90,20 @@ namespace DalriZo.Forms
                 default:
                     table = PurchaseAnalyticsService.GetSupplierPriceHistory();
                     var prices = PurchaseAnalyticsService.SummarizePriceHistory(table);
-                    Card("Biggest Price Increase", NameOrDash(prices.BiggestPriceIncreaseProduct), "+" + Kes(prices.BiggestPriceIncreaseAmount));
-                    Card("Biggest Price Reduction", NameOrDash(prices.BiggestPriceReductionProduct), "-" + Kes(prices.BiggestPriceReductionAmount));
-                    Card("Most Price-Stable", NameOrDash(prices.MostPriceStableProduct), prices.MostPriceStableSupplier);
-                    Card("Most Price-Volatile", NameOrDash(prices.MostPriceVolatileProduct), prices.MostPriceVolatileSupplier);
+                    Card("Biggest Increase", NameOrDash(prices.BiggestPriceIncreaseProduct), "+" + Kes(prices.BiggestPriceIncreaseAmount));
+                    Card("Biggest Reduction", NameOrDash(prices.BiggestPriceReductionProduct), "-" + Kes(prices.BiggestPriceReductionAmount));
+                    Card("Most Stable Price", NameOrDash(prices.MostPriceStableProduct), prices.MostPriceStableSupplier);
+                    Card("Most Volatile Price", NameOrDash(prices.MostPriceVolatileProduct), prices.MostPriceVolatileSupplier);
                     break;
             }
 
             summaryPanel.SetCards(cards);
             dgvReport.DataSource = table;
+        }
 
+        /// <summary>Shows amounts with two decimals and the share with one, after each binding.</summary>
+        private void FormatAmounts()
+        {
             foreach (DataGridViewColumn column in dgvReport.Columns)
             {
                 if (column.ValueType == typeof(double))
@@ -156,7 +161,7 @@ namespace DalriZo.Forms
             Controls.Add(workspace);
             Controls.Add(navigationHost);
 
-            ClientSize = new Size(1200, 700);
+            ClientSize = new Size(1320, 700);
             StartPosition = FormStartPosition.CenterParent;
             Text = "Purchase Analytics";
 

@@ -39,6 +39,7 @@ namespace DalriZo.Forms
             InitializeComponent();
             DataGridViewTheme.Apply(dgvServices);
 
+            dgvServices.DataBindingComplete += (s, e) => ConfigureGrid();
             LoadCategories();
             LoadServices();
 
@@ -49,6 +50,8 @@ namespace DalriZo.Forms
                     ShowInEditor(ServiceService.GetById(row.Id));
                 }
             };
+            // Showing the form selects the first row; the editor starts on a new service instead.
+            Shown += (s, e) => btnNew_Click(s, e);
             lstCategories.SelectedIndexChanged += (s, e) =>
                 txtCategory.Text = (lstCategories.SelectedItem as ServiceCategory)?.Name ?? "";
         }
@@ -68,14 +71,18 @@ namespace DalriZo.Forms
         private void LoadServices()
         {
             dgvServices.DataSource = ServiceService.GetAllServices();
+            ShowInEditor(null);
+        }
+
+        /// <summary>Hides the ids and names the columns after each binding.</summary>
+        private void ConfigureGrid()
+        {
             dgvServices.Columns["Id"].Visible = false;
             dgvServices.Columns["CategoryId"].Visible = false;
             dgvServices.Columns["CategoryName"].HeaderText = "Category";
             dgvServices.Columns["IsActive"].HeaderText = "Active";
             dgvServices.Columns["Price"].DefaultCellStyle.Format = "N2";
             dgvServices.ClearSelection();
-
-            ShowInEditor(null);
         }
 
         private void ShowInEditor(Service? service)

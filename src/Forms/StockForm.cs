@@ -41,6 +41,8 @@ namespace DalriZo.Forms
             InitializeComponent();
             DataGridViewTheme.Apply(dgvStock);
             DataGridViewTheme.Apply(dgvLowStock);
+            dgvStock.DataBindingComplete += (s, e) => ConfigureColumns(dgvStock);
+            dgvLowStock.DataBindingComplete += (s, e) => ConfigureColumns(dgvLowStock);
             LoadStock();
         }
 
@@ -64,8 +66,8 @@ namespace DalriZo.Forms
 
             var lowStock = rows.Where(r => r.Active && r.Stock <= LowStockThreshold).ToList();
 
-            Bind(dgvStock, rows);
-            Bind(dgvLowStock, lowStock);
+            dgvStock.DataSource = rows;
+            dgvLowStock.DataSource = lowStock;
 
             lblSummary.Text =
                 $"Products: {rows.Count}     Units in stock: {rows.Sum(r => r.Stock):N0}     " +
@@ -74,10 +76,9 @@ namespace DalriZo.Forms
             lblLowStock.Text = $"Low stock (active products with {LowStockThreshold} or fewer units): {lowStock.Count}";
         }
 
-        private static void Bind(DataGridView grid, List<StockRow> rows)
+        /// <summary>Formats the amounts and names the columns after each binding.</summary>
+        private static void ConfigureColumns(DataGridView grid)
         {
-            grid.DataSource = rows;
-
             foreach (DataGridViewColumn column in grid.Columns)
             {
                 if (column.ValueType == typeof(decimal))

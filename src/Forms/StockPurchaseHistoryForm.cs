@@ -38,6 +38,8 @@ namespace DalriZo.Forms
             cmbSupplier.DisplayMember = "Name";
             cmbSupplier.ValueMember = "Id";
 
+            dgvPurchases.DataBindingComplete += (s, e) => ConfigurePurchaseColumns();
+            dgvItems.DataBindingComplete += (s, e) => dgvItems.Columns["ProductId"].Visible = false;
             dgvPurchases.SelectionChanged += (s, e) => ShowDetails(SelectedPurchase());
             dgvPurchases.CellToolTipTextNeeded += (s, e) =>
             {
@@ -63,13 +65,21 @@ namespace DalriZo.Forms
                 txtProduct.Text,
                 dtFrom.Checked ? dtFrom.Value.Date : null,
                 dtTo.Checked ? dtTo.Value.Date : null);
+            ShowDetails(null);
+        }
 
+        /// <summary>Hides the ids and formats dates and amounts after each binding.</summary>
+        private void ConfigurePurchaseColumns()
+        {
             dgvPurchases.Columns["PurchaseId"].Visible = false;
             dgvPurchases.Columns["SupplierId"].Visible = false;
+            dgvPurchases.Columns["PurchaseNumber"].HeaderText = "Purchase No";
+            dgvPurchases.Columns["SupplierName"].HeaderText = "Supplier";
+            dgvPurchases.Columns["PurchaseDate"].HeaderText = "Date";
             dgvPurchases.Columns["PurchaseDate"].DefaultCellStyle.Format = "yyyy-MM-dd";
+            dgvPurchases.Columns["GrandTotal"].HeaderText = "Grand Total";
+            dgvPurchases.Columns["SupplierInvoice"].HeaderText = "Supplier Invoice";
             dgvPurchases.Columns["GrandTotal"].DefaultCellStyle.Format = "N2";
-            dgvPurchases.ClearSelection();
-            ShowDetails(null);
         }
 
         private PurchaseHistoryItem? SelectedPurchase()
@@ -92,7 +102,6 @@ namespace DalriZo.Forms
             dgvItems.DataSource = purchase == null
                 ? new List<PurchaseDetailsItem>()
                 : SupplierPurchaseService.GetPurchaseItems(purchase.PurchaseId);
-            dgvItems.Columns["ProductId"].Visible = false;
             btnDelete.Enabled = purchase != null;
         }
 

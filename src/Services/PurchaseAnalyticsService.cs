@@ -89,8 +89,8 @@ ORDER BY sp.PurchaseDate;");
         }
 
         /// <summary>
-        /// Purchases and money spent per month (yyyy-MM), with the change from the month before;
-        /// the first month's change is empty.
+        /// Purchases and money spent per month (yyyy-MM), with the change from the month before
+        /// (zero for the first month).
         /// </summary>
         public static DataTable GetMonthlyComparison()
         {
@@ -100,14 +100,14 @@ WITH Months AS (
     FROM SupplierPurchases
     GROUP BY SUBSTR(PurchaseDate, 1, 7)
 )
-SELECT Month, Purchases, Total, Total - LAG(Total) OVER (ORDER BY Month) AS Change
+SELECT Month, Purchases, Total, IFNULL(Total - LAG(Total) OVER (ORDER BY Month), 0.0) AS Change
 FROM Months
 ORDER BY Month;");
         }
 
         /// <summary>
         /// Every buying price paid, by product and supplier in date order, with the change from
-        /// that supplier's previous price for the product; a first price has an empty change.
+        /// that supplier's previous price for the product (zero for a first price).
         /// </summary>
         public static DataTable GetSupplierPriceHistory()
         {
@@ -117,8 +117,8 @@ SELECT
     p.Name AS Product,
     s.Name AS Supplier,
     spi.BuyingPrice AS [Buying Price],
-    spi.BuyingPrice - LAG(spi.BuyingPrice) OVER (
-        PARTITION BY spi.ProductId, sp.SupplierId ORDER BY sp.PurchaseDate, sp.Id) AS Change
+    IFNULL(spi.BuyingPrice - LAG(spi.BuyingPrice) OVER (
+        PARTITION BY spi.ProductId, sp.SupplierId ORDER BY sp.PurchaseDate, sp.Id), 0.0) AS Change
 FROM SupplierPurchaseItems spi
 INNER JOIN SupplierPurchases sp ON sp.Id = spi.PurchaseId
 INNER JOIN Products p ON p.Id = spi.ProductId
@@ -136,7 +136,7 @@ ORDER BY p.Name, s.Name, sp.PurchaseDate, sp.Id;");
             var summary = new SupplierPriceHistorySummary();
             var rows = history.Rows.Cast<DataRow>().ToList();
 
-            foreach (var row in rows.Where(r => r["Change"] != DBNull.Value))
+            foreach (var row in rows)
             {
                 decimal change = Convert.ToDecimal(row["Change"]);
 
@@ -169,13 +169,17 @@ ORDER BY p.Name, s.Name, sp.PurchaseDate, sp.Id;");
             return summary;
         }
 
-        /// <summary>Runs a query and loads its rows into a table named by its column aliases.</summary>
+        /// <summary>
+        /// Runs a query and loads its rows into a table whose columns are named by the aliases.
+        /// The table sits in a DataSet that enforces no constraints, because the reader describes
+        /// the source columns' keys, which grouped rows do not keep.
+        /// </summary>
         private static DataTable Query(string sql)
         {
             using var conn = Database.GetConnection();
             using var reader = conn.ExecuteReader(sql);
 
-            var table = new DataTable();
+            var table = new DataSet { EnforceConstraints = false }.Tables.Add();
             table.Load(reader);
             return table;
         }

@@ -15,13 +15,14 @@ namespace DalriZo.Tests
 {
     public class ManagementTests : DatabaseTest
     {
-        private readonly User _admin = new() { Id = 1, Username = "admin", Role = "Admin" };
-        private readonly User _cashier = new() { Id = 2, Username = "cashier", Role = "Cashier" };
+        private readonly User _admin;
+        private readonly User _cashier;
 
+        /// <summary>Registers the users and activates the stock ledger, as the program does at every start.</summary>
         public ManagementTests()
         {
-            using var c = Database.GetConnection();
-            c.Execute("INSERT INTO Users (Username, Password, Role) VALUES ('admin', 'x', 'Admin'), ('cashier', 'x', 'Cashier')");
+            _admin = TestData.User();
+            _cashier = TestData.User("cashier", "Cashier");
             StockMovementService.EnsureActivated();
         }
 
@@ -30,16 +31,20 @@ namespace DalriZo.Tests
 
         private static void Type(object form, string field, string text) => Get<Control>(form, field).Text = text;
 
-        /// <summary>Calls a private handler or method of a form, answering every modal window it opens
-        /// with <paramref name="answer"/> (default: its accept button); returns the messages shown.</summary>
+        /// <summary>Windows opened by the innermost running Click are answered by that call.</summary>
+        private static readonly Stack<List<string>> Active = new();
+
+        /// <summary>Calls a private method of a form (a handler gets null and EventArgs.Empty),
+        /// answering each message box with its accept button and any other modal window with
+        /// <paramref name="answer"/>; returns "title: message" of each message box shown.</summary>
         private static List<string> Click(object form, string method, Action<Form>? answer = null, params object[] args)
         {
             var shown = new List<string>();
-            var seen = new HashSet<Form>();
+            var seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
             using var timer = new System.Windows.Forms.Timer { Interval = 30 };
             timer.Tick += (s, e) =>
             {
-                foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && seen.Add(f)).ToList())
+                foreach (var f in Application.OpenForms.Cast<Form>().Where(f => Active.Peek() == shown && f.Modal && f.Visible && seen.Add(f)).ToList())
                 {
                     if (f is CustomDialogForm)
                     {
@@ -52,9 +57,18 @@ namespace DalriZo.Tests
                     }
                 }
             };
+            var m = form.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
+                ?? throw new MissingMethodException(method);
+            Active.Push(shown);
             timer.Start();
-            var m = form.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static) ?? throw new MissingMethodException(method);
-            m.Invoke(form, args.Length > 0 ? args : m.GetParameters().Length == 0 ? null : new object?[] { null, EventArgs.Empty });
+            try
+            {
+                m.Invoke(form, args.Length > 0 ? args : m.GetParameters().Length == 0 ? null : new object?[] { null, EventArgs.Empty });
+            }
+            finally
+            {
+                Active.Pop();
+            }
             return shown;
         }
 
@@ -91,7 +105,7 @@ namespace DalriZo.Tests
                     Click(d, "btnOk_Click");
                 }, null!, new DataGridViewCellEventArgs(0, row));
             }
-            var saved = Click(form, "btnSavePurchase_Click").Single(); Assert.True(saved.Contains("Purchase Saved"), saved);
+            Assert.Contains("Purchase Saved", Assert.Single(Click(form, "btnSavePurchase_Click")));
         }
 
         [Fact]
@@ -110,7 +124,7 @@ namespace DalriZo.Tests
                 Click(inventory, "btnGenerateBarcode_Click");
                 Type(inventory, "txtBuyingPrice", "100");
                 Type(inventory, "txtPrice", "130");
-                Assert.Contains("Product Saved", Click(inventory, "btnSave_Click").Single());
+                Assert.Contains("Product Saved", Assert.Single(Click(inventory, "btnSave_Click")));
 
                 string path = Path.Combine(Path.GetTempPath(), "products-test.xlsx");
                 Click(inventory, "ExportWorkbook", null, path);
@@ -126,7 +140,7 @@ namespace DalriZo.Tests
                     ws.Cell(3, 7).Value = "Grains";
                     wb.Save();
                 }
-                Assert.Contains("Imported: 1", Click(inventory, "ImportWorkbook", null, path).Single());
+                Assert.Contains("Imported: 1", Assert.Single(Click(inventory, "ImportWorkbook", null, path)));
                 Assert.Equal(2, Get<DataGridView>(inventory, "dgvProducts").Rows.Count);
             }
 
@@ -168,6 +182,183 @@ namespace DalriZo.Tests
                 Assert.Contains("KES 1,580.00", text);
                 Assert.Contains("Acme Wholesale", text);
             }
+        }
+
+        [Fact]
+        public void Inventory_edits_disables_deletes_and_shows_refusals()
+        {
+            var bought = TestData.Product(_admin, "2001", stock: 0);
+            var spare = TestData.Product(_admin, "2002", stock: 0);
+            SupplierPurchaseService.SavePurchase(AddSupplier("Acme"), DateTime.Today, null!, null!,
+                new List<PurchaseItem> { new() { ProductId = bought.Id, ProductName = bought.Name, Quantity = 2 } }, _admin);
+
+            using var inventory = new InventoryForm(_cashier);
+            var grid = Get<DataGridView>(inventory, "dgvProducts");
+            Assert.Contains("Product Name Required", Assert.Single(Click(inventory, "btnSave_Click")));
+            Type(inventory, "txtName", "Tea");
+            Type(inventory, "txtBarcode", "2003");
+            Type(inventory, "txtBuyingPrice", "1");
+            Type(inventory, "txtPrice", "2");
+            Assert.Contains("Only administrators can add products.", Assert.Single(Click(inventory, "btnSave_Click")));
+
+            Select(grid, r => (int)r.Cells["Id"].Value == bought.Id);
+            Type(inventory, "txtPrice", "175");
+            Click(inventory, "btnSave_Click");
+            Select(grid, r => (int)r.Cells["Id"].Value == bought.Id);
+            Click(inventory, "btnToggleActive_Click");
+            Select(grid, r => (int)r.Cells["Id"].Value == bought.Id);
+            Assert.Contains("stock movement history other than Import", Click(inventory, "btnDelete_Click").Last());
+            Select(grid, r => (int)r.Cells["Id"].Value == spare.Id);
+            Click(inventory, "btnDelete_Click");
+
+            Assert.Equal(175, Scalar($"SELECT Price FROM Products WHERE Id = {bought.Id}"));
+            Assert.Equal(0, Scalar($"SELECT IsActive FROM Products WHERE Id = {bought.Id}"));
+            Assert.Equal(1, Scalar("SELECT COUNT(*) FROM Products"));
+        }
+
+        [Fact]
+        public void Stock_lists_active_products_at_or_below_the_threshold_as_low()
+        {
+            TestData.Product(_admin, "3001", stock: 5);
+            TestData.Product(_admin, "3002", stock: 6);
+            ProductService.SetProductActiveState(TestData.Product(_admin, "3003", stock: 0).Id, false);
+
+            using var stock = new StockForm();
+            var low = Get<DataGridView>(stock, "dgvLowStock").Rows.Cast<DataGridViewRow>();
+            Assert.Equal(new[] { "Item 3001" }, low.Select(r => (string)r.Cells["Product"].Value));
+            Assert.Equal(3, Get<DataGridView>(stock, "dgvStock").Rows.Count);
+        }
+
+        [Fact]
+        public void Services_and_their_categories_are_managed_with_refusals_shown()
+        {
+            using var form = new ServiceManagementForm(_admin);
+            Type(form, "txtCategory", "Hair");
+            Click(form, "btnAddCategory_Click");
+            Type(form, "txtName", "Cut");
+            Type(form, "txtPrice", "200");
+            Assert.Empty(Click(form, "btnSave_Click"));
+            Type(form, "txtName", "Cut");
+            Type(form, "txtPrice", "250");
+            Assert.Contains("Service Not Saved", Assert.Single(Click(form, "btnSave_Click")));
+
+            Select(Get<DataGridView>(form, "dgvServices"), r => true);
+            Assert.Equal("200.00", Get<TextBox>(form, "txtPrice").Text);
+            Click(form, "btnToggleActive_Click");
+            Get<ListBox>(form, "lstCategories").SelectedIndex = 0;
+            Type(form, "txtCategory", "Hair Care");
+            Click(form, "btnRenameCategory_Click");
+            Get<ListBox>(form, "lstCategories").SelectedIndex = 0;
+            Assert.Contains("still has 1 current service", Click(form, "btnDeleteCategory_Click").Last());
+
+            var service = ServiceService.GetAllServices().Single();
+            Assert.Equal(("Cut", 200m, false, "Hair Care"), (service.Name, service.Price, service.IsActive, service.CategoryName));
+        }
+
+        [Fact]
+        public void Suppliers_screen_adds_through_the_details_dialog_which_stays_open_on_a_refusal()
+        {
+            using var suppliers = new SuppliersForm(_admin);
+            DialogResult result = DialogResult.None;
+            var refusals = new List<string>();
+            Click(suppliers, "btnAdd_Click", dialog =>
+            {
+                Type(dialog, "txtName", "Bidco");
+                Type(dialog, "txtPhone", "12345");
+                refusals.AddRange(Click(dialog, "btnSave_Click"));
+                result = dialog.DialogResult;
+                Type(dialog, "txtPhone", "0712345678");
+                Click(dialog, "btnSave_Click");
+            });
+
+            Assert.Contains("Invalid Kenyan phone number", refusals.Single());
+            Assert.Equal(DialogResult.None, result);
+            var saved = SupplierService.GetAllSuppliers().Single();
+            Assert.Equal(("Bidco", "254712345678"), (saved.Name, saved.Phone));
+
+            using var edit = new SupplierDetailsForm(_admin, saved);
+            Type(edit, "txtName", "Bidco Ltd");
+            Click(edit, "btnSave_Click");
+            Assert.Equal(DialogResult.OK, edit.DialogResult);
+            Assert.Equal("Bidco Ltd", SupplierService.GetSupplierById(saved.Id).Name);
+        }
+
+        [Fact]
+        public void Purchase_item_dialog_refuses_a_zero_quantity_and_edits_the_line_in_place()
+        {
+            using var dialog = new PurchaseItemDialog(new ProductGridItem { Id = 7, Name = "Salt", BuyingPrice = 20, Price = 30 });
+            Type(dialog, "txtQuantity", "0");
+            Assert.Contains("Invalid Quantity", Assert.Single(Click(dialog, "btnOk_Click")));
+            Assert.Equal(1, dialog.PurchaseItem.Quantity);
+
+            using var edit = new PurchaseItemDialog(dialog.PurchaseItem);
+            Type(edit, "txtQuantity", "4");
+            Type(edit, "txtBuyingPrice", "22.5");
+            Click(edit, "btnOk_Click");
+            Assert.Equal((7, 4, 22.5m, 30m, 90m), (dialog.PurchaseItem.ProductId, dialog.PurchaseItem.Quantity,
+                dialog.PurchaseItem.BuyingPrice, dialog.PurchaseItem.SellingPrice, dialog.PurchaseItem.Subtotal));
+        }
+
+        [Fact]
+        public void History_filters_by_supplier_and_only_an_admin_deletes_a_purchase()
+        {
+            TestData.Product(_admin, "4001", stock: 0);
+            Purchase(AddSupplier("Acme"), ("Item 4001", 5, 10m));
+            Purchase(AddSupplier("Bidco"), ("Item 4001", 2, 12m));
+
+            using (var history = new StockPurchaseHistoryForm(_cashier))
+            {
+                Get<ComboBox>(history, "cmbSupplier").SelectedIndex = 2;
+                Click(history, "LoadHistory");
+                var grid = Get<DataGridView>(history, "dgvPurchases");
+                Assert.Equal("Bidco", ((PurchaseHistoryItem)grid.Rows.Cast<DataGridViewRow>().Single().DataBoundItem).SupplierName);
+                Select(grid, r => true);
+                Assert.Contains("Only administrators", Click(history, "btnDelete_Click").Last());
+            }
+
+            using (var history = new StockPurchaseHistoryForm(_admin))
+            {
+                Select(Get<DataGridView>(history, "dgvPurchases"), r => ((PurchaseHistoryItem)r.DataBoundItem).SupplierName == "Acme");
+                Assert.Contains("was deleted", Click(history, "btnDelete_Click").Last());
+                Assert.Equal(1, Get<DataGridView>(history, "dgvPurchases").Rows.Count);
+            }
+
+            Assert.Equal(2, Scalar("SELECT Stock FROM Products"));
+        }
+
+        [Fact]
+        public void Analytics_reports_follow_the_navigation_and_summarise_price_changes()
+        {
+            TestData.Product(_admin, "5001", stock: 0);
+            int acme = AddSupplier("Acme");
+            Purchase(acme, ("Item 5001", 1, 10m));
+            Purchase(acme, ("Item 5001", 1, 14m));
+            Purchase(acme, ("Item 5001", 1, 12m));
+
+            using var analytics = new PurchaseAnalyticsForm();
+            Get<DalriZo.Controls.PurchaseAnalyticsNavigation>(analytics, "navigation").SelectReport(PurchaseAnalyticsReportType.SupplierPriceHistory);
+
+            Assert.Equal("Supplier Price History", Get<Label>(analytics, "lblTitle").Text);
+            Assert.Equal(3, Get<DataGridView>(analytics, "dgvReport").Rows.Count);
+            string cards = string.Join("|", AllText(Get<Control>(analytics, "summaryPanel")));
+            Assert.Contains("+KES 4.00", cards);
+            Assert.Contains("-KES 2.00", cards);
+        }
+
+        [Fact]
+        public void Stock_purchase_is_recorded_with_a_new_category_and_a_zero_amount_refused()
+        {
+            using var form = new AddStockPurchaseForm(_admin);
+            Type(form, "txtAmount", "0");
+            Type(form, "txtDescription", "Cartons");
+            Assert.Contains("Invalid Amount", Assert.Single(Click(form, "btnSave_Click")));
+            Type(form, "txtAmount", "1500");
+            Get<ComboBox>(form, "cmbCategory").Text = "Packaging";
+            Assert.Contains("Stock Purchase Recorded", Assert.Single(Click(form, "btnSave_Click")));
+
+            var row = StockPurchaseService.GetStockPurchaseReport(DateTime.Today, DateTime.Today, null).Single();
+            Assert.Equal((1500.0, "Cartons", "Packaging"), ((double)row.Amount, (string)row.Description, (string)row.Category));
+            Assert.Equal("Packaging", StockPurchaseCategoryService.GetActiveCategories().Single().Name);
         }
 
         private static IEnumerable<string> AllText(Control control) =>
