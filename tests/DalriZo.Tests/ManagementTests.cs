@@ -194,6 +194,9 @@ namespace DalriZo.Tests
 
             using var inventory = new InventoryForm(_cashier);
             var grid = Get<DataGridView>(inventory, "dgvProducts");
+            Type(inventory, "txtSearch", "2002");
+            Assert.Equal(spare.Id, (int)Assert.Single(grid.Rows.Cast<DataGridViewRow>()).Cells["Id"].Value);
+            Type(inventory, "txtSearch", "");
             Assert.Contains("Product Name Required", Assert.Single(Click(inventory, "btnSave_Click")));
             Type(inventory, "txtName", "Tea");
             Type(inventory, "txtBarcode", "2003");
