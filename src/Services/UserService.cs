@@ -1,5 +1,6 @@
 /*
- * Updates user accounts in the Users table.
+ * Updates user accounts in the Users table: the business profile, and for UsersForm the list of
+ * users, their role, their active flag and their password (hashed as AuthService hashes it).
  */
 using Dapper;
 using DalriZo.Data;
@@ -41,6 +42,40 @@ namespace DalriZo.Services
             user.PhoneNumber = phoneNumber.Trim();
             user.BusinessLocation = businessLocation.Trim();
             user.BusinessProfileCompleted = true;
+        }
+
+        /// <summary>Every user, ordered by user name.</summary>
+        public static List<User> GetAllUsers()
+        {
+            using var connection = Database.GetConnection();
+
+            return connection.Query<User>("SELECT * FROM Users ORDER BY Username").ToList();
+        }
+
+        /// <summary>Sets the role of a user ("Admin" or "Cashier").</summary>
+        public static void SetRole(int userId, string role)
+        {
+            using var connection = Database.GetConnection();
+
+            connection.Execute("UPDATE Users SET Role = @Role WHERE Id = @Id", new { Role = role, Id = userId });
+        }
+
+        /// <summary>Enables or disables a user; a disabled user cannot sign in.</summary>
+        public static void SetActive(int userId, bool isActive)
+        {
+            using var connection = Database.GetConnection();
+
+            connection.Execute("UPDATE Users SET IsActive = @IsActive WHERE Id = @Id", new { IsActive = isActive, Id = userId });
+        }
+
+        /// <summary>Replaces a user's password, stored hashed as AuthService stores it.</summary>
+        public static void ResetPassword(int userId, string password)
+        {
+            using var connection = Database.GetConnection();
+
+            connection.Execute(
+                "UPDATE Users SET Password = @Password WHERE Id = @Id",
+                new { Password = DatabaseInitializer.HashPassword(password), Id = userId });
         }
     }
 }
