@@ -1,3 +1,7 @@
+/*
+ * Tests of the dashboard, users, shop settings and business profile screens, driven through their
+ * own handlers, with every message box closed at once and its title recorded.
+ */
 using System.Reflection;
 using DalriZo.Forms;
 using DalriZo.Models;
