@@ -57,7 +57,7 @@ class Handler(BaseHTTPRequestHandler):
             push["state"] = action
             return self.reply(200, {"CheckoutRequestID": push["id"], "state": action})
         auth = self.headers.get("Authorization", "")
-        if tokens.get(auth[len("Bearer "):], 0) < time.time() or not auth.startswith("Bearer "):
+        if not auth.startswith("Bearer ") or tokens.get(auth[len("Bearer "):], 0) < time.time():
             return self.error(404, "Invalid Access Token")
         try:
             body = json.loads(self.rfile.read(int(self.headers.get("Content-Length", 0))) or b"{}")

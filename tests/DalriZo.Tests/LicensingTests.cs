@@ -36,6 +36,7 @@ namespace DalriZo.Tests
         {
             private readonly System.Collections.Concurrent.BlockingCollection<Action> _work = new();
 
+            /// <summary>Queues the continuation for RunUntil.</summary>
             public override void Post(SendOrPostCallback d, object? state) => _work.Add(() => d(state));
 
             /// <summary>Runs posted work until the label shows the text or thirty seconds pass.</summary>

@@ -57,6 +57,7 @@ namespace DalriZo.Tests
             throw new TimeoutException(script + " did not start.");
         }
 
+        /// <summary>Stops the stand-in and deletes its data folder.</summary>
         public void Dispose()
         {
             _process.Kill();
