@@ -388,10 +388,9 @@ namespace DalriZo.Forms
                     total,
                     _currentUser.Id,
                     customerId: _selectedCustomer?.Id,
-                    prefillCustomerName: _selectedCustomer?.Name ?? string.Empty,
-                    prefillCustomerPhone: _selectedCustomer?.Phone ?? string.Empty,
-                    hidePaymentMethodSelector: false,
-                    showStockWarnings: true
+                    customerName: _selectedCustomer?.Name ?? string.Empty,
+                    customerPhone: _selectedCustomer?.Phone ?? string.Empty,
+                    requireFullPayment: true
                 );
 
                 if (payForm.ShowDialog(this) != DialogResult.OK)

@@ -554,6 +554,9 @@ private void PaymentCard_MouseLeave(object? sender, EventArgs e)
             {
                 ChangeGiven = Math.Abs(OutstandingBalance);
                 OutstandingBalance = 0;
+                // The change goes back to the customer, so only what stays in the till is paid.
+                CashAmount -= ChangeGiven;
+                AmountPaid -= ChangeGiven;
                 return;
             }
 
@@ -563,7 +566,7 @@ private void PaymentCard_MouseLeave(object? sender, EventArgs e)
         /// <summary>
         /// Both boxes are parsed the same lenient way and added together, and an overpayment from
         /// either part is reported as change. For example, a balance of 1,000 with 400 cash and 700
-        /// mobile money gives AmountPaid 1,100, outstanding 0 and change 100.
+        /// mobile money gives AmountPaid 1,000 (cash 300), outstanding 0 and change 100.
         /// </summary>
         private void CalculateSplitPayment()
         {
@@ -598,6 +601,9 @@ private void PaymentCard_MouseLeave(object? sender, EventArgs e)
             {
                 ChangeGiven = Math.Abs(OutstandingBalance);
                 OutstandingBalance = 0;
+                // The change goes back to the customer, so only what stays in the till is paid.
+                CashAmount -= ChangeGiven;
+                AmountPaid -= ChangeGiven;
                 return;
             }
 

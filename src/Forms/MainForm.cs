@@ -679,7 +679,7 @@ namespace DalriZo.Forms
                             GrandTotal = total
                         };
 
-                        using (CheckoutCompleteForm completionForm = new CheckoutCompleteForm(saleId, creditCheckoutData, _currentUser.Username, _selectedCustomer, isCreditSale: true))
+                        using (CheckoutCompleteForm completionForm = new CheckoutCompleteForm(saleId, creditCheckoutData, _currentUser.Username, _selectedCustomer, isUnpaidSale: true))
                         {
                             completionForm.ShowDialog(this);
                             // Clearing happens after the completion screen closes, so that screen
@@ -704,8 +704,7 @@ namespace DalriZo.Forms
                     _selectedCustomer?.Id,
                     _selectedCustomer?.Name ?? string.Empty,
                     _selectedCustomer?.Phone ?? string.Empty,
-                    preferSplitForCredit: false,
-                    openCreditDirectly: false))
+                    requireFullPayment: optionsForm.SelectedOption == CheckoutOption.FullPayment))
                 {
                     if (paymentForm.ShowDialog(this) != DialogResult.OK)
                         return;

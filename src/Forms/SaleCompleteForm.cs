@@ -77,10 +77,7 @@ namespace DalriZo.Forms
                 // dialog stays open so the cashier can try again.
                 ReceiptPrinter.PrintReceipt(
                     _saleId,
-                    _items,
-                    _subTotal,
-                    _discount,
-                    _total,
+                    new CheckoutResultData { Cart = _items, SubTotal = _subTotal, Discount = _discount, GrandTotal = _total },
                     _cashier,
                     _customer);
                 MessageBox.Show("Receipt sent to printer.");
