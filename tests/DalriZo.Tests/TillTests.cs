@@ -1,0 +1,322 @@
+using System.Reflection;
+using Dapper;
+using DalriZo.Common;
+using DalriZo.Data;
+using DalriZo.Forms;
+using DalriZo.Models;
+using DalriZo.Services;
+
+namespace DalriZo.Tests
+{
+    /// <summary>Sign-in, the till's dialogs and the checkout, driven through their own handlers.</summary>
+    public class TillTests : DatabaseTest
+    {
+        /// <summary>
+        /// Runs act while a timer answers each modal window that opens: message and question boxes
+        /// are closed with reply and their titles returned; any other form is handed to drive.
+        /// </summary>
+        private static List<string> Answering(Action act, Action<Form>? drive = null, DialogResult reply = DialogResult.Yes)
+        {
+            var titles = new List<string>();
+            var seen = new HashSet<Form>();
+            using var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (_, _) =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && seen.Add(f)).ToList())
+                {
+                    if (form is CustomDialogForm)
+                    {
+                        titles.Add(form.Text);
+                        form.DialogResult = reply;
+                    }
+                    else
+                    {
+                        drive?.Invoke(form);
+                    }
+                }
+            };
+            timer.Start();
+            act();
+            return titles;
+        }
+
+        private static T Get<T>(object form, string field) =>
+            (T)form.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(form);
+
+        private static void Call(object form, string handler) =>
+            form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(form, new object?[] { null, EventArgs.Empty });
+
+        private static void Type(object form, string field, string text) => Get<Control>(form, field).Text = text;
+
+        private static List<SaleItem> Cart(Product product, int quantity) =>
+            new() { new SaleItem { ProductId = product.Id, ProductName = product.Name, Quantity = quantity, Price = product.Price, CostPrice = product.BuyingPrice } };
+
+        private static Sale SaleRow(int id) => SalesService.GetSaleById(id)!;
+
+        [Fact]
+        public void Welcome_proceed_lets_the_start_go_on()
+        {
+            using var form = new WelcomeForm();
+            Assert.False(form.ProceedClicked);
+
+            Call(form, "btnProceed_Click");
+
+            Assert.True(form.ProceedClicked);
+        }
+
+        [Fact]
+        public void Register_refuses_an_empty_field_then_creates_the_admin()
+        {
+            using var form = new RegisterForm();
+            foreach (var (field, text) in new[] { ("txtUsername", "boss"), ("txtPassword", "pw1"), ("txtConfirmPassword", "pw1"), ("txtBusinessName", "Duka"), ("txtPhone", "0711000000") })
+                Type(form, field, text);
+
+            Assert.Equal(new[] { "Details Required" }, Answering(() => Call(form, "btnRegister_Click")));
+            Assert.False(AuthService.HasAnyUser());
+
+            Type(form, "txtLocation", "Thika");
+            Answering(() => Call(form, "btnRegister_Click"));
+
+            var user = AuthService.Login("boss", "pw1");
+            Assert.Equal("Admin", user!.Role);
+            Assert.Equal("Thika", user.BusinessLocation);
+            Assert.True(user.BusinessProfileCompleted);
+        }
+
+        [Fact]
+        public void Login_keeps_the_user_only_for_the_right_password()
+        {
+            var admin = TestData.User();
+            using var form = new LoginForm();
+            Type(form, "txtUsername", "admin");
+            Type(form, "txtPassword", "wrong");
+
+            Assert.Equal(new[] { "Sign In Failed" }, Answering(() => Call(form, "btnLogin_Click")));
+            Assert.Null(form.LoggedInUser);
+
+            Type(form, "txtPassword", "secret");
+            Call(form, "btnLogin_Click");
+            Assert.Equal(admin.Id, form.LoggedInUser!.Id);
+            Assert.Equal("Test Shop", form.LoggedInUser.BusinessName);
+        }
+
+        [Fact]
+        public void WhatsNew_shows_every_heading_and_coming_soon_item()
+        {
+            using var form = new WhatsNewForm();
+            string text = Get<RichTextBox>(form, "rtbContent").Text;
+
+            foreach (string entry in WhatsNewProvider.NewFeatures.Concat(WhatsNewProvider.Improvements).Concat(WhatsNewProvider.BugFixes))
+                Assert.Contains(entry.Split('|')[0], text);
+            Assert.Contains(WhatsNewProvider.ComingSoon[1], text);
+            Assert.DoesNotContain("|", text);
+        }
+
+        [Fact]
+        public void Quantity_prompt_refuses_more_than_the_stock()
+        {
+            using var form = new QuantityPromptForm("Sugar", 150m, 5, "Packet");
+            Type(form, "txtQuantity", "6");
+
+            Assert.Equal(new[] { "Insufficient Stock" }, Answering(() => Call(form, "btnOk_Click")));
+            Type(form, "txtQuantity", "5");
+            Call(form, "btnOk_Click");
+
+            Assert.Equal(DialogResult.OK, form.DialogResult);
+            Assert.Equal(5, form.SelectedQuantity);
+        }
+
+        [Fact]
+        public void Discount_refuses_the_whole_subtotal_and_applies_a_percentage()
+        {
+            var current = new CartDiscount { Value = 50m };
+            current.Calculate(1000m);
+            using var form = new DiscountForm(1000m, current);
+            Type(form, "txtValue", "1000");
+
+            Assert.Equal(new[] { "Invalid Discount" }, Answering(() => Call(form, "btnApply_Click")));
+            Get<RadioButton>(form, "rbPercentage").Checked = true;
+            Type(form, "txtValue", "12.5");
+            Call(form, "btnApply_Click");
+
+            Assert.Equal(125m, form.SelectedDiscount!.CalculatedAmount);
+            Assert.Equal(50m, current.CalculatedAmount);
+        }
+
+        [Fact]
+        public void Checkout_options_hand_back_the_choice()
+        {
+            using var form = new CheckoutOptionsForm();
+            form.GetType().GetMethod("Choose", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(form, new object[] { CheckoutOption.CreditSale });
+
+            Assert.Equal(CheckoutOption.CreditSale, form.SelectedOption);
+            Assert.Equal(DialogResult.OK, form.DialogResult);
+        }
+
+        [Fact]
+        public void Credit_sale_needs_a_customer_and_records_an_unpaid_sale()
+        {
+            var admin = TestData.User();
+            var product = TestData.Product(admin, stock: 10);
+            var cart = Cart(product, 2);
+            using var form = new CreditSaleCompleteForm(cart, 200m, 0m, 200m, null);
+
+            Assert.Equal(new[] { "Customer Required" }, Answering(() => Call(form, "btnConfirm_Click")));
+            Answering(() => Call(form, "btnSelectCustomer_Click"), picker =>
+            {
+                Type(picker, "txtName", "Wanjiru");
+                Type(picker, "txtPhone", "0722000111");
+                Call(picker, "btnSave_Click");
+            });
+            Call(form, "btnConfirm_Click");
+            Assert.Equal(DialogResult.OK, form.DialogResult);
+
+            int id = UnpaidSalesService.CreateUnpaidSaleAtomic(cart, DateTime.Now, 200m, 0m, 200m, admin.Id, form.SelectedCustomer!.Id);
+
+            var unpaid = UnpaidSalesService.GetUnpaidSaleById(id)!;
+            Assert.Equal("Wanjiru", unpaid.CustomerName);
+            Assert.False(unpaid.IsPaid);
+            Assert.Equal(8, SalesService.GetProductByBarcode(product.Barcode)!.Stock);
+        }
+
+        [Fact]
+        public void Service_selection_lists_active_services_and_returns_the_chosen_one()
+        {
+            ServiceCategoryService.AddCategory("Printing");
+            int category = ServiceCategoryService.GetAllCategoryRecords().Single().Id;
+            foreach (var name in new[] { "Binding", "Lamination", "Scanning" })
+                ServiceService.AddService(name, category, 50m);
+            ServiceService.SetActiveStatus(ServiceService.GetAllServices().Single(s => s.Name == "Binding").Id, false);
+            using var form = new ServiceSelectionForm();
+            var grid = Get<DataGridView>(form, "dgvServices");
+
+            Assert.Equal(2, grid.Rows.Count);
+            grid.CurrentCell = grid.Rows[1].Cells[0];
+            Call(form, "btnSelect_Click");
+
+            Assert.Equal(ServiceService.GetActiveServices()[1].Name, form.SelectedService!.Name);
+            Assert.Equal("Printing", form.SelectedService.CategoryName);
+        }
+
+        [Theory]
+        [InlineData("pnlCashMethod_Click", "500", "", "", 365, 0)]
+        [InlineData("pnlMpesaMethod_Click", "", "365", "QK7H2LMN0P", 0, 365)]
+        [InlineData("pnlMixedMethod_Click", "200", "200", "", 165, 200)]
+        public void Checkout_records_a_paid_sale_keeping_only_what_stays_in_the_till(string method, string cash, string mpesa, string code, int cashKept, int mpesaKept)
+        {
+            var admin = TestData.User();
+            var product = TestData.Product(admin, price: 365m);
+            using var form = new CheckoutPaymentForm(Cart(product, 1), 365m, 0m, 365m, admin.Id, null, "", "");
+            Call(form, method);
+            Type(form, "txtCashAmount", cash);
+            Type(form, "txtMpesaAmount", mpesa);
+            Type(form, "txtmpesaCode", code);
+            Call(form, "btnCompleteSale_Click");
+
+            Assert.Equal(CheckoutPaymentForm.CheckoutResult.Paid, form.Result);
+            var sale = SaleRow(SalesService.ProcessSaleAtomic(form.CheckoutData!));
+            Assert.Equal((365m, 0m, "Paid"), (sale.AmountPaid, sale.Balance, sale.Status));
+            Assert.Equal((cashKept, mpesaKept), ((int)sale.CashAmount, (int)sale.MpesaAmount));
+            Assert.Equal(code == "" ? null : code, SalesService.GetSalePayments(sale.Id).Single().MpesaCode);
+        }
+
+        [Fact]
+        public void A_partial_sale_leaves_a_balance_that_My_Sales_then_takes()
+        {
+            var admin = TestData.User();
+            var product = TestData.Product(admin, price: 300m);
+            var customer = CustomerService.SaveOrGetCustomer("Otieno", "0733000222");
+            using var checkout = new CheckoutPaymentForm(Cart(product, 1), 300m, 0m, 300m, admin.Id, customer.Id, customer.Name, customer.Phone);
+            Type(checkout, "txtCashAmount", "100");
+            Call(checkout, "btnCompleteSale_Click");
+            int saleId = SalesService.ProcessSaleAtomic(checkout.CheckoutData!);
+            Assert.Equal((200m, "Partial"), (SaleRow(saleId).Balance, SaleRow(saleId).Status));
+
+            using var mySales = new MySalesForm(admin);
+            var titles = Answering(() => Call(mySales, "btnPayBalance_Click"), pay =>
+            {
+                Type(pay, "txtCashAmount", "500");
+                Call(pay, "btnCompleteSale_Click");
+            });
+
+            Assert.Contains("Payment Recorded", titles);
+            var sale = SaleRow(saleId);
+            Assert.Equal((0m, 300m, 300m, "Paid"), (sale.Balance, sale.AmountPaid, sale.CashAmount, sale.Status));
+            Assert.Equal(2, SalesService.GetSalePayments(saleId).Count);
+            Assert.Contains("Payment Not Recorded", Answering(() => Call(mySales, "btnPayBalance_Click")));
+        }
+
+        [Fact]
+        public void My_Sales_shows_a_cashier_only_their_own_and_lets_an_admin_delete_a_sale()
+        {
+            var admin = TestData.User();
+            var cashier = TestData.User("cash", "Cashier");
+            var product = TestData.Product(admin, stock: 10, price: 100m);
+            int saleId = SalesService.ProcessSaleAtomic(new CheckoutResultData
+            {
+                PaymentMethod = "Cash", CashAmount = 300m, AmountPaid = 300m, UserId = admin.Id,
+                Cart = Cart(product, 3), SubTotal = 300m, GrandTotal = 300m
+            });
+
+            Assert.Equal(0, Get<DataGridView>(new MySalesForm(cashier), "dgvSales").Rows.Count);
+            using var form = new MySalesForm(admin);
+            Assert.Single(Get<DataGridView>(form, "dgvItems").Rows.Cast<DataGridViewRow>());
+            Answering(() => Call(form, "btnDeleteSale_Click"));
+
+            Assert.Null(SalesService.GetSaleById(saleId));
+            Assert.Equal(10, SalesService.GetProductByBarcode(product.Barcode)!.Stock);
+            Assert.Equal(0, Get<DataGridView>(form, "dgvSales").Rows.Count);
+        }
+
+        [Fact]
+        public void Converting_an_unpaid_invoice_paid_with_change_succeeds()
+        {
+            var admin = TestData.User();
+            var product = TestData.Product(admin, price: 850m);
+            var customer = CustomerService.SaveOrGetCustomer("Achieng", "0744000333");
+            int invoice = UnpaidSalesService.CreateUnpaidSaleAtomic(Cart(product, 1), DateTime.Now, 850m, 0m, 850m, admin.Id, customer.Id);
+            using var form = new CheckoutPaymentForm(Cart(product, 1), 850m, 0m, 850m, admin.Id, customer.Id, customer.Name, customer.Phone, true, false);
+            Type(form, "txtCashAmount", "1000");
+            Call(form, "btnCompleteSale_Click");
+
+            var payment = form.CheckoutData!;
+            int saleId = UnpaidSalesService.ConvertUnpaidToPaidAtomic(invoice, admin.Id, payment.PaymentMethod, payment.CashAmount, payment.MpesaAmount);
+
+            Assert.Equal(150m, payment.ChangeGiven);
+            Assert.Equal((850m, "Paid"), (SaleRow(saleId).AmountPaid, SaleRow(saleId).Status));
+        }
+
+        [Fact]
+        public void Expense_form_refuses_a_missing_description_and_records_the_expense()
+        {
+            var admin = TestData.User();
+            using var form = new ExpenseForm(admin);
+            Type(form, "txtAmount", "450");
+            Type(form, "cmbCategory", "Transport");
+
+            Assert.Equal(new[] { "Details Required" }, Answering(() => Call(form, "btnSave_Click")));
+            Type(form, "txtDescription", "Boda to the market");
+            Answering(() => Call(form, "btnSave_Click"));
+
+            Assert.Equal(450m, ExpenseService.GetTotalExpenses(DateTime.Today, DateTime.Today));
+            Assert.Equal("Transport", ExpenseCategoryService.GetActiveCategories().Single().Name);
+        }
+
+        [Fact]
+        public void Stk_settings_form_refuses_missing_credentials_and_saves_what_it_loads_again()
+        {
+            using var form = new StkSettingsForm();
+            Get<CheckBox>(form, "chkEnabled").Checked = true;
+
+            Assert.Equal(new[] { "Settings Incomplete" }, Answering(() => Call(form, "btnSave_Click")));
+            foreach (var field in new[] { "txtConsumerKey", "txtConsumerSecret", "txtShortCode", "txtPassKey", "txtStoreNumber" })
+                Type(form, field, field.Substring(3) + "-1");
+            Answering(() => Call(form, "btnSave_Click"));
+
+            Assert.True(StkSettingsService.IsConfigured());
+            using var again = new StkSettingsForm();
+            Assert.Equal("ShortCode-1", Get<TextBox>(again, "txtShortCode").Text);
+            Assert.Equal("TILL", StkSettingsService.GetSettings().Mode);
+        }
+    }
+}
