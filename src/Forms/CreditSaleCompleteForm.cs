@@ -83,6 +83,7 @@ namespace DalriZo.Forms
                 Dock = DockStyle.Fill,
                 AllowUserToAddRows = false,
                 ReadOnly = true,
+                ScrollBars = ScrollBars.Vertical,
                 AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill
             };
             dgvItems.Columns.Add("Item", "Item");

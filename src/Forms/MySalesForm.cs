@@ -182,6 +182,7 @@ namespace DalriZo.Forms
                 AllowUserToAddRows = false,
                 ReadOnly = true,
                 MultiSelect = false,
+                ScrollBars = ScrollBars.Vertical,
                 AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill
             };
         }
@@ -227,8 +228,9 @@ namespace DalriZo.Forms
             btnPayBalance = DialogLayout.Button(pnlFooter, "Pay Balance", DialogLayout.Left, 11, true, btnPayBalance_Click, 130);
             btnDeleteSale = DialogLayout.Button(pnlFooter, "Delete Sale", 170, 11, false, btnDeleteSale_Click, 120);
             btnDeleteSale.ForeColor = Color.Firebrick;
-            btnClose = DialogLayout.Button(pnlFooter, "Close", 866, 11, false, (_, _) => Close());
-            btnClose.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+            btnClose = DialogLayout.Button(pnlFooter, "Close", 0, 0, false, (_, _) => Close());
+            btnClose.Dock = DockStyle.Right;
+            pnlFooter.Padding = new Padding(0, 11, 16, 11);
 
             Controls.Add(pnlBody);
             Controls.Add(pnlFooter);

@@ -67,7 +67,7 @@ namespace DalriZo.Forms
         private void InitializeComponent()
         {
             SuspendLayout();
-            DialogLayout.Frame(this, ApplicationInfo.ProductName + " - Register", 460, 400);
+            DialogLayout.Frame(this, ApplicationInfo.ProductName + " - Register", 460, 370);
             StartPosition = FormStartPosition.CenterScreen;
 
             txtUsername = new TextBox();
