@@ -104,7 +104,7 @@ namespace DalriZo.Tests
         public void WhatsNew_shows_every_heading_and_coming_soon_item()
         {
             using var form = new WhatsNewForm();
-            string text = Get<RichTextBox>(form, "rtbContent").Text;
+            string text = string.Join("\n", Get<FlowLayoutPanel>(form, "flpContent").Controls.Cast<Control>().Select(c => c.Text));
 
             foreach (string entry in WhatsNewProvider.NewFeatures.Concat(WhatsNewProvider.Improvements).Concat(WhatsNewProvider.BugFixes))
                 Assert.Contains(entry.Split('|')[0], text);
