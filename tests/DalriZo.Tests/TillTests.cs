@@ -287,6 +287,26 @@ namespace DalriZo.Tests
         }
 
         [Fact]
+        public void A_past_paid_sale_goes_through_checkout_and_is_recorded_on_its_date()
+        {
+            var admin = TestData.User();
+            TestData.Product(admin, price: 250m);
+            using var form = new AddPastSaleFom(admin);
+            Get<ComboBox>(form, "cmbProducts").SelectedIndex = 0;
+            Call(form, "btnAddProduct_Click");
+            Get<DateTimePicker>(form, "dtSaleDate").Value = new DateTime(2026, 1, 5, 10, 0, 0);
+
+            Answering(() => Call(form, "btnSave_Click"), pay =>
+            {
+                Type(pay, "txtCashAmount", "300");
+                Call(pay, "btnCompleteSale_Click");
+            });
+
+            var sale = SalesService.GetSalesByRange(new DateTime(2026, 1, 5), new DateTime(2026, 1, 5)).Single();
+            Assert.Equal((250m, 250m, "Paid"), (sale.Total, sale.CashAmount, sale.Status));
+        }
+
+        [Fact]
         public void Expense_form_refuses_a_missing_description_and_records_the_expense()
         {
             var admin = TestData.User();
