@@ -1,3 +1,7 @@
+/*
+ * Tests of sign-in, the till's dialogs and the checkout: each screen is built as the program builds
+ * it and driven through its own handlers, while a timer answers the message boxes it opens.
+ */
 using System.Reflection;
 using Dapper;
 using DalriZo.Common;
