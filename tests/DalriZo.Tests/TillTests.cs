@@ -231,6 +231,7 @@ namespace DalriZo.Tests
             var product = TestData.Product(admin, price: 300m);
             var customer = CustomerService.SaveOrGetCustomer("Otieno", "0733000222");
             using var checkout = new CheckoutPaymentForm(Cart(product, 1), 300m, 0m, 300m, admin.Id, customer.Id, customer.Name, customer.Phone);
+            Assert.Equal(new[] { "Payment Required" }, Answering(() => Call(checkout, "btnCompleteSale_Click")));
             Type(checkout, "txtCashAmount", "100");
             Call(checkout, "btnCompleteSale_Click");
             int saleId = SalesService.ProcessSaleAtomic(checkout.CheckoutData!);
