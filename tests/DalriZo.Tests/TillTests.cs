@@ -52,6 +52,13 @@ namespace DalriZo.Tests
 
         private static void Type(object form, string field, string text) => Get<Control>(form, field).Text = text;
 
+        /// <summary>Runs the message loop until done holds, for at most 20 seconds.</summary>
+        private static void PumpUntil(Func<bool> done)
+        {
+            for (var end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; Thread.Sleep(20))
+                Application.DoEvents();
+        }
+
         private static List<SaleItem> Cart(Product product, int quantity) =>
             new() { new SaleItem { ProductId = product.Id, ProductName = product.Name, Quantity = quantity, Price = product.Price, CostPrice = product.BuyingPrice } };
 
@@ -114,6 +121,15 @@ namespace DalriZo.Tests
                 Assert.Contains(entry.Split('|')[0], text);
             Assert.Contains(WhatsNewProvider.ComingSoon[1], text);
             Assert.DoesNotContain("|", text);
+        }
+
+        [Fact]
+        public void About_shows_the_version_and_that_no_licence_is_active()
+        {
+            using var form = new AboutForm();
+
+            Assert.Contains(ApplicationInfo.VersionDisplay, Get<Label>(form, "lblDetails").Text);
+            Assert.Contains("not activated", Get<Label>(form, "lblLicense").Text);
         }
 
         [Fact]
@@ -222,6 +238,31 @@ namespace DalriZo.Tests
             Assert.Equal((365m, 0m, "Paid"), (sale.AmountPaid, sale.Balance, sale.Status));
             Assert.Equal((cashKept, mpesaKept), ((int)sale.CashAmount, (int)sale.MpesaAmount));
             Assert.Equal(code == "" ? null : code, SalesService.GetSalePayments(sale.Id).Single().MpesaCode);
+        }
+
+        [Fact]
+        public void An_M_Pesa_sale_through_the_stand_in_records_the_pushed_payment()
+        {
+            using var gateway = new StandIn("mpesa_gateway.py", "--key k1 --secret s1 --shortcode 174379 --passkey pk1");
+            ServerSettings.MpesaBaseUrl = gateway.Url;
+            StkSettingsService.SaveSettings(new StkSettings { ConsumerKey = "k1", ConsumerSecret = "s1", ShortCode = "174379", PassKey = "pk1", StoreNumber = "174379", IsEnabled = true });
+            var admin = TestData.User();
+            var product = TestData.Product(admin, price: 365m);
+            var customer = CustomerService.SaveOrGetCustomer("Kamau", "0722000111");
+            using var form = new CheckoutPaymentForm(Cart(product, 1), 365m, 0m, 365m, admin.Id, customer.Id, customer.Name, customer.Phone);
+            Call(form, "pnlMpesaMethod_Click");
+
+            // The push handler is async: its continuations come back through this thread's loop.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            Call(form, "btnSendPush_Click");
+            PumpUntil(() => Get<string?>(form, "_checkoutRequestId") != null);
+            using (var handset = new System.Net.WebClient())
+                handset.UploadString($"{gateway.Url}/handset/confirm?id={Get<string>(form, "_checkoutRequestId")}", "");
+            PumpUntil(() => Get<bool>(form, "_checkoutLocked"));
+            Call(form, "btnCompleteSale_Click");
+
+            var sale = SaleRow(SalesService.ProcessSaleAtomic(form.CheckoutData!));
+            Assert.Equal(("Mpesa", 365m, "Paid"), (sale.PaymentMethod, sale.MpesaAmount, sale.Status));
         }
 
         [Fact]
