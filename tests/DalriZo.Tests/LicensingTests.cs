@@ -28,51 +28,20 @@ namespace DalriZo.Tests
             _updates.Dispose();
         }
 
-        /// <summary>
-        /// Runs the form's await continuations on the test thread. Mono's WinForms context posts them
-        /// to the thread that first created a control, which may be an earlier test's thread.
-        /// </summary>
-        private sealed class TestThreadContext : SynchronizationContext
-        {
-            private readonly System.Collections.Concurrent.BlockingCollection<Action> _work = new();
-
-            /// <summary>Queues the continuation for RunUntil.</summary>
-            public override void Post(SendOrPostCallback d, object? state) => _work.Add(() => d(state));
-
-            /// <summary>Runs posted work until the label shows the text or thirty seconds pass.</summary>
-            public void RunUntil(Control label, string text)
-            {
-                for (int i = 0; i < 300 && label.Text != text; i++)
-                {
-                    if (_work.TryTake(out var work, 100))
-                        work();
-                }
-
-                Assert.Equal(text, label.Text);
-            }
-        }
-
         [Fact]
         public void Subscription_payment_is_refused_and_restore_finds_no_licence()
         {
-            var previous = SynchronizationContext.Current;
             using var form = new SubscriptionForm();
             form.Show();
             form.Controls.Find("txtBusinessName", true)[0].Text = "Test Shop";
             form.Controls.Find("txtPhone", true)[0].Text = "0700000000";
             var status = form.Controls.Find("lblStatus", true)[0];
-            var context = new TestThreadContext();
-            SynchronizationContext.SetSynchronizationContext(context);
-
-            try
+            TestThreadContext.Use(context =>
             {
                 ((Button)form.Controls.Find("btnPay", true)[0]).PerformClick();
-                context.RunUntil(status, "Failed to send STK.");
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(previous);
-            }
+                context.RunUntil(() => status.Text == "Failed to send STK.");
+            });
+            Assert.Equal("Failed to send STK.", status.Text);
 
             ((Button)form.Controls.Find("btnRestore", true)[0]).PerformClick();
             Assert.Equal("No valid license found. Please make payment.", status.Text);

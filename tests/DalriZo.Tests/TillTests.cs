@@ -53,12 +53,6 @@ namespace DalriZo.Tests
         private static void Type(object form, string field, string text) => Get<Control>(form, field).Text = text;
 
         /// <summary>Runs the message loop until done holds, for at most 20 seconds.</summary>
-        private static void PumpUntil(Func<bool> done)
-        {
-            for (var end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; Thread.Sleep(20))
-                Application.DoEvents();
-        }
-
         private static List<SaleItem> Cart(Product product, int quantity) =>
             new() { new SaleItem { ProductId = product.Id, ProductName = product.Name, Quantity = quantity, Price = product.Price, CostPrice = product.BuyingPrice } };
 
@@ -252,13 +246,15 @@ namespace DalriZo.Tests
             using var form = new CheckoutPaymentForm(Cart(product, 1), 365m, 0m, 365m, admin.Id, customer.Id, customer.Name, customer.Phone);
             Call(form, "pnlMpesaMethod_Click");
 
-            // The push handler is async: its continuations come back through this thread's loop.
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            Call(form, "btnSendPush_Click");
-            PumpUntil(() => Get<string?>(form, "_checkoutRequestId") != null);
-            using (var handset = new System.Net.WebClient())
-                handset.UploadString($"{gateway.Url}/handset/confirm?id={Get<string>(form, "_checkoutRequestId")}", "");
-            PumpUntil(() => Get<bool>(form, "_checkoutLocked"));
+            // The push handler is async: its continuations are run on this thread.
+            TestThreadContext.Use(context =>
+            {
+                Call(form, "btnSendPush_Click");
+                context.RunUntil(() => Get<string?>(form, "_checkoutRequestId") != null);
+                using (var handset = new System.Net.WebClient())
+                    handset.UploadString($"{gateway.Url}/handset/confirm?id={Get<string>(form, "_checkoutRequestId")}", "");
+                context.RunUntil(() => Get<bool>(form, "_checkoutLocked"));
+            });
             Call(form, "btnCompleteSale_Click");
 
             var sale = SaleRow(SalesService.ProcessSaleAtomic(form.CheckoutData!));
