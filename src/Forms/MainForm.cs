@@ -452,6 +452,8 @@ namespace DalriZo.Forms
             // The display index is reassigned on every refresh, not only when the column is
             // created, so the Remove button always ends up as the last column.
             dgvCart.Columns["RemoveAction"].DisplayIndex = dgvCart.Columns.Count - 1;
+            // Mono shares the width among the visible columns only when the grid lays out.
+            dgvCart.PerformLayout();
 
             lblEmpty.Visible = _cart.Count == 0;
             // A customer with no name is shown as N/A, followed by the phone number.
@@ -896,6 +898,8 @@ namespace DalriZo.Forms
         }
         private void MainForm_Load(object? sender, EventArgs e)
         {
+            // Mono binds the grid again when its handle is created, which resets its columns.
+            RefreshCart();
             ShowWhatsNewIfNeeded();
             _ = CheckForUpdateSilentlyAsync();
         }
