@@ -28,13 +28,9 @@ namespace DalriZo.Tests
             Url = $"http://127.0.0.1:{port}";
             Directory.CreateDirectory(DataDir);
 
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "stubs", script)))
-                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar)) ?? throw new FileNotFoundException(script);
-
             _process = Process.Start(new ProcessStartInfo(
                 "python3",
-                $"\"{Path.Combine(dir, "stubs", script)}\" --port {port} {dataOption} \"{DataDir}\" {extraArgs}")
+                $"\"{Stub(script)}\" --port {port} {dataOption} \"{DataDir}\" {extraArgs}")
             {
                 UseShellExecute = false,
                 RedirectStandardError = true
@@ -55,6 +51,15 @@ namespace DalriZo.Tests
             }
 
             throw new TimeoutException(script + " did not start.");
+        }
+
+        /// <summary>The path of stubs/script, found above the test's folder.</summary>
+        public static string Stub(string script)
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "stubs", script)))
+                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar)) ?? throw new FileNotFoundException(script);
+            return Path.Combine(dir, "stubs", script);
         }
 
         /// <summary>Stops the stand-in and deletes its data folder.</summary>

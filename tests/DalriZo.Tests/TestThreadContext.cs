@@ -8,6 +8,17 @@ namespace DalriZo.Tests
     {
         private readonly System.Collections.Concurrent.BlockingCollection<Action> _work = new();
 
+        private int _running;
+
+        /// <summary>True while an async void handler started under this context has not finished.</summary>
+        public bool Running => _running > 0;
+
+        /// <summary>Counts an async void handler starting.</summary>
+        public override void OperationStarted() => _running++;
+
+        /// <summary>Counts an async void handler finishing.</summary>
+        public override void OperationCompleted() => _running--;
+
         /// <summary>Queues the continuation for RunUntil.</summary>
         public override void Post(SendOrPostCallback d, object? state) => _work.Add(() => d(state));
 
