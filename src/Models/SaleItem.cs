@@ -1,12 +1,18 @@
 /*
  * One line of a sale or of the till's cart: a product (ProductId set) or a service (IsService,
  * named by ProductName), with its quantity, unit price and unit cost. The till binds its cart grid
- * to these objects, so every public property is a column there.
+ * to these objects, so every public property is a column there, in declaration order.
  */
 namespace DalriZo.Models
 {
     public class SaleItem
     {
+        /// <summary>
+        /// The product's name, or the service's name for a service line. It is the first property,
+        /// so the till grid's first column is visible and can hold the current cell.
+        /// </summary>
+        public string ProductName { get; set; } = string.Empty;
+
         /// <summary>SaleItems.Id.</summary>
         public int Id { get; set; }
 
@@ -15,9 +21,6 @@ namespace DalriZo.Models
 
         /// <summary>The product sold; null for a service.</summary>
         public int? ProductId { get; set; }
-
-        /// <summary>The product's name, or the service's name for a service line.</summary>
-        public string ProductName { get; set; } = string.Empty;
 
         /// <summary>Units sold.</summary>
         public int Quantity { get; set; }
