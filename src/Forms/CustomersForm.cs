@@ -77,8 +77,8 @@ namespace DalriZo.Forms
                 createdColumn.HeaderText = "Saved On";
             }
 
-            // Newest first by the CreatedAt column.
-            _bindingSource.Sort = "CreatedAt DESC";
+            // Newest first by the CreatedAt column: GetAllCustomers returns them in that order. A
+            // plain list cannot be sorted by the binding source (Mono throws when Sort is set).
         }
 
         /// <summary>

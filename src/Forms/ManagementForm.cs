@@ -733,7 +733,10 @@ namespace DalriZo.Forms
 
             Close();
 
-            Owner?.Close();
+            // The owner closes when this console's handle goes, after its modal loop has ended:
+            // under Mono a main form closed inside another form's loop leaves its Run waiting.
+            var owner = Owner;
+            HandleDestroyed += (_, _) => owner?.Close();
         }
         private void DashboardLauncher_Click(
             object? sender,

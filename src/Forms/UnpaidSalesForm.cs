@@ -34,7 +34,9 @@ namespace DalriZo.Forms
                     "Only administrators are allowed to access unpaid sales.",
                     CustomMessageType.Warning);
 
-                Close();
+                // Closed on Load: before the handle exists Close disposes the form, and the
+                // caller's ShowDialog would throw.
+                Load += (s, e) => Close();
                 return;
             }
 

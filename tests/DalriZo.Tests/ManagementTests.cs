@@ -3,13 +3,13 @@
  * driven as a user drives them: text typed into their boxes and their button handlers called.
  * Modal message boxes and dialogs are answered from a timer that records what they said.
  */
-using System.Reflection;
 using ClosedXML.Excel;
 using DalriZo.Data;
 using DalriZo.Forms;
 using DalriZo.Models;
 using DalriZo.Services;
 using Dapper;
+using static DalriZo.Tests.FormDriver;
 
 namespace DalriZo.Tests
 {
@@ -24,52 +24,6 @@ namespace DalriZo.Tests
             _admin = TestData.User();
             _cashier = TestData.User("cashier", "Cashier");
             StockMovementService.EnsureActivated();
-        }
-
-        private static T Get<T>(object form, string field) =>
-            (T)form.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(form)!;
-
-        private static void Type(object form, string field, string text) => Get<Control>(form, field).Text = text;
-
-        /// <summary>Windows opened by the innermost running Click are answered by that call.</summary>
-        private static readonly Stack<List<string>> Active = new();
-
-        /// <summary>Calls a private method of a form (a handler gets null and EventArgs.Empty),
-        /// answering each message box with its accept button and any other modal window with
-        /// <paramref name="answer"/>; returns "title: message" of each message box shown.</summary>
-        private static List<string> Click(object form, string method, Action<Form>? answer = null, params object[] args)
-        {
-            var shown = new List<string>();
-            var seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
-            using var timer = new System.Windows.Forms.Timer { Interval = 30 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (var f in Application.OpenForms.Cast<Form>().Where(f => Active.Peek() == shown && f.Modal && f.Visible && seen.Add(f)).ToList())
-                {
-                    if (f is CustomDialogForm)
-                    {
-                        shown.Add(f.Text + ": " + Get<Label>(f, "lblMessage").Text);
-                        ((IButtonControl)f.AcceptButton).PerformClick();
-                    }
-                    else
-                    {
-                        answer!(f);
-                    }
-                }
-            };
-            var m = form.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
-                ?? throw new MissingMethodException(method);
-            Active.Push(shown);
-            timer.Start();
-            try
-            {
-                m.Invoke(form, args.Length > 0 ? args : m.GetParameters().Length == 0 ? null : new object?[] { null, EventArgs.Empty });
-            }
-            finally
-            {
-                Active.Pop();
-            }
-            return shown;
         }
 
         private static int Scalar(string sql)

@@ -1,0 +1,131 @@
+/*
+ * Tests of the management console: every card opens its screen or, while there is no licence, the
+ * upgrade prompt; Restart and Logout ask first, and Logout closes the console and its owner; an
+ * incomplete business profile is asked for on Load; two screens behind cards open under Mono.
+ */
+using DalriZo.Forms;
+using DalriZo.Services;
+using static DalriZo.Tests.FormDriver;
+
+namespace DalriZo.Tests
+{
+    public class ManagementFormTests : DatabaseTest
+    {
+        private const string Locked = "Full License Required";
+
+        [Fact]
+        public void Every_card_opens_its_screen_and_the_gated_ones_prompt_without_a_licence()
+        {
+            using var console = new ManagementForm(TestData.User());
+            console.Show();
+            var results = new List<string>();
+
+            foreach (var nav in Get<FlowLayoutPanel>(console, "flpNavigation").Controls.Cast<Button>().ToList())
+            {
+                nav.PerformClick();
+                foreach (var card in Get<FlowLayoutPanel>(console, "flpWorkspace").Controls.Cast<Control>().ToList())
+                {
+                    string title = card.Controls[2].Text;
+                    if (title is "Restart Application" or "Logout")
+                        continue;
+                    string? opened = null;
+                    var boxes = Answer(card.Controls.OfType<Button>().Single().PerformClick, f =>
+                    {
+                        opened = f.GetType().Name;
+                        f.Close();
+                    });
+                    results.Add(title + ": " + (opened ?? string.Join(", ", boxes.Select(b => b.Split(':')[0]))));
+                }
+            }
+
+            Assert.Equal(new[]
+            {
+                $"Dashboard: {Locked}",
+                "Products: InventoryForm", "Stock: StockForm", $"Stock Movement Report: {Locked}", $"Service Management: {Locked}",
+                $"Suppliers: {Locked}", $"Supplier Purchases: {Locked}", $"Stock Purchase History: {Locked}", $"Stock Purchase Analysis: {Locked}",
+                "Sales Reports: ReportsForm", "Expenses Reports: ExpensesReportForm",
+                $"Customers: {Locked}", $"Unpaid Sales / Credit Management: {Locked}",
+                $"Shop Settings: {Locked}", $"SMS Integration: {Locked}", $"STK Integration: {Locked}", $"Restore Database: {Locked}",
+                $"Users: {Locked}",
+                "About Software: AboutForm", "What's New: WhatsNewForm"
+            }, results);
+        }
+
+        [Fact]
+        public void Restart_and_logout_ask_first_and_logout_closes_the_console_and_ends_its_owners_run()
+        {
+            var admin = TestData.User();
+            var declined = new List<string>();
+            bool stayedOpen = false, ownerClosed = false;
+            // The owner runs its own loop, as MainForm does, on a thread of its own: under Mono an
+            // owner closed inside the console's modal loop left that Run waiting for ever.
+            var run = new Thread(() =>
+            {
+                using var owner = new Form();
+                owner.Shown += (s, e) =>
+                {
+                    using var console = new ManagementForm(admin);
+                    console.Shown += (s2, e2) =>
+                    {
+                        declined.AddRange(Answer(() => Invoke(console, "RestartApplicationLauncher_Click"), accept: false));
+                        declined.AddRange(Answer(() => Invoke(console, "LogoutLauncher_Click"), accept: false));
+                        stayedOpen = console.Visible;
+                        Click(console, "LogoutLauncher_Click");
+                    };
+                    console.ShowDialog(owner);
+                };
+                Application.Run(owner);
+                ownerClosed = owner.IsDisposed;
+            }) { IsBackground = true };
+            run.SetApartmentState(ApartmentState.STA);
+            run.Start();
+
+            Assert.True(run.Join(20000));
+            Assert.Equal(new[] { "Restart Application", "Logout" }, declined.Select(b => b.Split(':')[0]));
+            Assert.True(stayedOpen);
+            Assert.True(ownerClosed);
+        }
+
+        [Fact]
+        public void An_incomplete_business_profile_is_asked_for_on_load_until_it_is_saved()
+        {
+            var user = TestData.User();
+            user.BusinessLocation = null;
+            user.BusinessProfileCompleted = false;
+            using var console = new ManagementForm(user);
+            int asked = 0;
+
+            var boxes = Answer(console.Show, f =>
+            {
+                if (asked++ == 0)
+                {
+                    f.Close();
+                    return;
+                }
+                Type(f, "txtBusinessLocation", "Thika");
+                Click(f, "btnSave_Click");
+            });
+
+            Assert.Equal(new[] { "Business Information Required", "Business Information Updated." }, boxes.Select(b => b.Split(':')[0]));
+            var saved = AuthService.Login("admin", "secret")!;
+            Assert.Equal(("Test Shop", "0712345678", "Thika", true),
+                (saved.BusinessName, saved.PhoneNumber, saved.BusinessLocation, saved.BusinessProfileCompleted));
+        }
+
+        [Fact]
+        public void Unpaid_sales_refuses_a_cashier_without_breaking_the_dialog_and_customers_open()
+        {
+            var cashier = TestData.User("cash", "Cashier");
+            var boxes = Answer(() =>
+            {
+                using var unpaid = new UnpaidSalesForm(cashier);
+                unpaid.ShowDialog();
+            });
+            Assert.Equal("Access Denied", boxes.Single().Split(':')[0]);
+
+            CustomerService.SaveOrGetCustomer("Jane", "0711000111");
+            using var customers = new CustomersForm();
+            Assert.Equal(1, Get<DataGridView>(customers, "dgvCustomers").Rows.Count);
+        }
+    }
+}
