@@ -1,6 +1,7 @@
 /*
- * Test support: drives a form as a user does, by typing into its boxes and calling its private
- * handlers, while a timer answers the modal windows the call opens and records what they said.
+ * Test support: drives forms as a user does. A private handler is called by name, and the modal
+ * windows it opens are answered from a timer: message boxes with their Yes/OK (or No) button and
+ * any other window by the test's own answer; what the message boxes said is returned.
  */
 using System.Reflection;
 using DalriZo.Forms;
@@ -9,28 +10,32 @@ namespace DalriZo.Tests
 {
     public static class FormDriver
     {
-        /// <summary>Windows opened by the innermost running call are answered by that call.</summary>
-        private static readonly Stack<List<string>> Active = new();
-
         /// <summary>Reads a private field of a form.</summary>
         public static T Get<T>(object form, string field) =>
             (T)form.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(form)!;
 
-        /// <summary>Puts text into a control held in a private field.</summary>
+        /// <summary>Types text into the control held in a private field.</summary>
         public static void Type(object form, string field, string text) => Get<Control>(form, field).Text = text;
 
-        /// <summary>Calls a private method of a form (a handler gets null and EventArgs.Empty),
-        /// answering each message box with its accept button and any other modal window with
-        /// <paramref name="answer"/>; returns "title: message" of each message box shown.</summary>
-        public static List<string> Click(object form, string method, Action<Form>? answer = null, params object[] args)
+        /// <summary>Windows opened by the innermost running action are answered by that call.</summary>
+        private static readonly Stack<List<string>> Active = new();
+
+        /// <summary>Calls a private method of a form (a handler gets null and EventArgs.Empty).</summary>
+        public static void Invoke(object form, string method, params object[] args)
         {
             var m = form.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
                 ?? throw new MissingMethodException(method);
-            return Answer(() => m.Invoke(form, args.Length > 0 ? args : m.GetParameters().Length == 0 ? null : new object?[] { null, EventArgs.Empty }), answer);
+            m.Invoke(form, args.Length > 0 ? args : m.GetParameters().Length == 0 ? null : new object?[] { null, EventArgs.Empty });
         }
 
-        /// <summary>Runs act, answering the modal windows it opens as Click does.</summary>
-        public static List<string> Answer(Action act, Action<Form>? answer = null)
+        /// <summary>Invokes a private method, answering its windows as <see cref="Answer"/> does.</summary>
+        public static List<string> Click(object form, string method, Action<Form>? answer = null, params object[] args) =>
+            Answer(() => Invoke(form, method, args), answer);
+
+        /// <summary>Runs the action, answering each message box with its accept button (its cancel
+        /// button when <paramref name="accept"/> is false) and any other modal window with
+        /// <paramref name="answer"/>; returns "title: message" of each message box shown.</summary>
+        public static List<string> Answer(Action action, Action<Form>? answer = null, bool accept = true)
         {
             var shown = new List<string>();
             var seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
@@ -42,7 +47,7 @@ namespace DalriZo.Tests
                     if (f is CustomDialogForm)
                     {
                         shown.Add(f.Text + ": " + Get<Label>(f, "lblMessage").Text);
-                        ((IButtonControl)f.AcceptButton).PerformClick();
+                        ((IButtonControl)(accept ? f.AcceptButton : f.CancelButton)).PerformClick();
                     }
                     else
                     {
@@ -54,7 +59,7 @@ namespace DalriZo.Tests
             timer.Start();
             try
             {
-                act();
+                action();
             }
             finally
             {
