@@ -13,11 +13,7 @@ namespace DalriZo.Tests
         private static string BackupFolder =>
             Path.Combine(Path.GetDirectoryName(DatabaseInitializer.DatabasePath)!, "Backups");
 
-        private static int CategoryCount()
-        {
-            using var conn = Database.GetConnection();
-            return conn.ExecuteScalar<int>("SELECT COUNT(*) FROM Categories");
-        }
+        private static int CategoryCount() => Scalar("SELECT COUNT(*) FROM Categories");
 
         [Fact]
         public void Auto_backup_copies_the_database_and_restore_brings_it_back()
@@ -71,13 +67,6 @@ namespace DalriZo.Tests
             _gateway.Dispose();
         }
 
-        /// <summary>Answers a push on the stand-in's handset: "confirm" or "cancel".</summary>
-        private void Handset(string action, string checkoutId)
-        {
-            using var client = new System.Net.WebClient();
-            client.UploadString($"{_gateway.Url}/handset/{action}?id={checkoutId}", "");
-        }
-
         [Fact]
         public async Task Confirmed_push_reads_success_and_cancelled_push_does_not()
         {
@@ -85,8 +74,8 @@ namespace DalriZo.Tests
             string? cancelled = await StkService.SendStkPush("254700000002", 80m, _settings);
             Assert.Equal("PENDING", await StkService.CheckStkStatus(paid!, _settings));
 
-            Handset("confirm", paid!);
-            Handset("cancel", cancelled!);
+            _gateway.Post($"/handset/confirm?id={paid}");
+            _gateway.Post($"/handset/cancel?id={cancelled}");
 
             Assert.Equal("SUCCESS", await StkService.CheckStkStatus(paid!, _settings));
             Assert.NotEqual("SUCCESS", await StkService.CheckStkStatus(cancelled!, _settings));

@@ -1,7 +1,8 @@
 /*
  * Test support: drives forms as a user does. A private handler is called by name, and the modal
  * windows it opens are answered from a timer: message boxes with their Yes/OK (or No) button and
- * any other window by the test's own answer; what the message boxes said is returned.
+ * any other window by the test's own answer; what the message boxes said is returned ("title:
+ * message"; Titles keeps the titles).
  */
 using System.Reflection;
 using DalriZo.Forms;
@@ -16,6 +17,12 @@ namespace DalriZo.Tests
 
         /// <summary>Types text into the control held in a private field.</summary>
         public static void Type(object form, string field, string text) => Get<Control>(form, field).Text = text;
+
+        /// <summary>Reads the text of the control held in a private field.</summary>
+        public static string Text(object form, string field) => Get<Control>(form, field).Text;
+
+        /// <summary>The titles of the message boxes in a list <see cref="Answer"/> returned.</summary>
+        public static List<string> Titles(List<string> shown) => shown.Select(s => s.Substring(0, s.IndexOf(": "))).ToList();
 
         /// <summary>Windows opened by the innermost running action are answered by that call.</summary>
         private static readonly Stack<List<string>> Active = new();

@@ -1,7 +1,5 @@
 using Dapper;
 using DalriZo.Data;
-using DalriZo.Forms;
-using DalriZo.Models;
 using DalriZo.Services;
 
 namespace DalriZo.Tests
@@ -82,11 +80,7 @@ namespace DalriZo.Tests
             PdfExportService.ExportTable(path, "Stock Purchase Report", new List<string> { "Item", "Amount" },
                 new List<List<string>> { new() { "Sugar", "1,250.00" } }, 1, "TOTAL PURCHASES", 1250m, 0m, 0m, 0m, 0m);
 
-            var text = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", $"{path} -")
-            {
-                RedirectStandardOutput = true,
-                UseShellExecute = false
-            }).StandardOutput.ReadToEnd();
+            var text = StandIn.Run("pdftotext", $"{path} -");
             Assert.Contains("Sugar", text);
             Assert.Contains("TOTAL PURCHASES: KES 1,250.00", text);
         }
@@ -96,19 +90,8 @@ namespace DalriZo.Tests
         {
             var admin = TestData.User();
             var product = TestData.Product(admin, stock: 10);
-            var cart = new List<SaleItem> { new() { ProductId = product.Id, ProductName = product.Name, Quantity = 3, Price = 100m } };
 
-            int saleId = SalesService.ProcessSaleAtomic(new CheckoutResultData
-            {
-                Result = CheckoutPaymentForm.CheckoutResult.Paid,
-                PaymentMethod = "Cash",
-                CashAmount = 300m,
-                AmountPaid = 300m,
-                UserId = admin.Id,
-                Cart = cart,
-                SubTotal = 300m,
-                GrandTotal = 300m
-            });
+            int saleId = TestData.Sale(admin, product, 3);
 
             using var c = Database.GetConnection();
             var movement = c.QuerySingle("SELECT SaleId, QuantityChange FROM StockMovements WHERE MovementType = 'SALE'");

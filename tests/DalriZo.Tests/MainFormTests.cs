@@ -3,7 +3,6 @@
  * the licence, and driven through its own handlers and keys while a timer answers the dialogs it opens.
  * The dialogs themselves are tested in TillTests; these check MainForm's wiring of them.
  */
-using System.Diagnostics;
 using System.Reflection;
 using DalriZo.Forms;
 using DalriZo.Models;
@@ -34,8 +33,6 @@ namespace DalriZo.Tests
 
         private static List<SaleItem> Cart(MainForm main) => Get<List<SaleItem>>(main, "_cart");
 
-        private static string Text(MainForm main, string label) => Get<Label>(main, label).Text;
-
         /// <summary>Types a barcode into the box and presses Enter.</summary>
         private static List<string> Scan(MainForm main, string barcode)
         {
@@ -62,14 +59,6 @@ namespace DalriZo.Tests
                 context.RunUntil(() => !context.Running);
             }));
 
-        private static string Run(string file, string arguments)
-        {
-            using var process = Process.Start(new ProcessStartInfo(file, arguments) { UseShellExecute = false, RedirectStandardOutput = true })!;
-            string output = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
-            return output;
-        }
-
         /// <summary>Waits for a PDF printed by the cups-pdf queue since the given time that contains marker.</summary>
         private static string PrintedPdf(DateTime since, string marker)
         {
@@ -78,7 +67,7 @@ namespace DalriZo.Tests
             {
                 foreach (var pdf in Directory.Exists(folder) ? Directory.GetFiles(folder, "*.pdf") : new string[0])
                 {
-                    string text = File.GetLastWriteTime(pdf) >= since ? Run("pdftotext", $"-layout \"{pdf}\" -") : "";
+                    string text = File.GetLastWriteTime(pdf) >= since ? StandIn.Run("pdftotext", $"-layout \"{pdf}\" -") : "";
                     if (text.Contains(marker))
                         return text;
                 }
@@ -178,8 +167,8 @@ namespace DalriZo.Tests
         [Fact]
         public void A_cash_sale_with_change_is_recorded_with_its_discount_prints_its_receipt_and_resets_the_cart()
         {
-            if (Run("lpstat", "-p POS-Thermal") == "")
-                Run("sh", $"\"{StandIn.Stub("receipt_printer.sh")}\"");
+            if (StandIn.Run("lpstat", "-p POS-Thermal") == "")
+                StandIn.Run("sh", $"\"{StandIn.Stub("receipt_printer.sh")}\"");
             using var main = Open();
             Scan(main, "1001");
             Scan(main, "1001");

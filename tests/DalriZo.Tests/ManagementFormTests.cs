@@ -34,7 +34,7 @@ namespace DalriZo.Tests
                         opened = f.GetType().Name;
                         f.Close();
                     });
-                    results.Add(title + ": " + (opened ?? string.Join(", ", boxes.Select(b => b.Split(':')[0]))));
+                    results.Add(title + ": " + (opened ?? string.Join(", ", Titles(boxes))));
                 }
             }
 
@@ -81,7 +81,7 @@ namespace DalriZo.Tests
             run.Start();
 
             Assert.True(run.Join(20000));
-            Assert.Equal(new[] { "Restart Application", "Logout" }, declined.Select(b => b.Split(':')[0]));
+            Assert.Equal(new[] { "Restart Application", "Logout" }, Titles(declined));
             Assert.True(stayedOpen);
             Assert.True(ownerClosed);
         }
@@ -106,7 +106,7 @@ namespace DalriZo.Tests
                 Click(f, "btnSave_Click");
             });
 
-            Assert.Equal(new[] { "Business Information Required", "Business Information Updated." }, boxes.Select(b => b.Split(':')[0]));
+            Assert.Equal(new[] { "Business Information Required", "Business Information Updated." }, Titles(boxes));
             var saved = AuthService.Login("admin", "secret")!;
             Assert.Equal(("Test Shop", "0712345678", "Thika", true),
                 (saved.BusinessName, saved.PhoneNumber, saved.BusinessLocation, saved.BusinessProfileCompleted));
@@ -121,7 +121,7 @@ namespace DalriZo.Tests
                 using var unpaid = new UnpaidSalesForm(cashier);
                 unpaid.ShowDialog();
             });
-            Assert.Equal("Access Denied", boxes.Single().Split(':')[0]);
+            Assert.Equal(new[] { "Access Denied" }, Titles(boxes));
 
             CustomerService.SaveOrGetCustomer("Jane", "0711000111");
             using var customers = new CustomersForm();

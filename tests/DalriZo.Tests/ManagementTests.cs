@@ -4,11 +4,9 @@
  * Modal message boxes and dialogs are answered from a timer that records what they said.
  */
 using ClosedXML.Excel;
-using DalriZo.Data;
 using DalriZo.Forms;
 using DalriZo.Models;
 using DalriZo.Services;
-using Dapper;
 using static DalriZo.Tests.FormDriver;
 
 namespace DalriZo.Tests
@@ -24,12 +22,6 @@ namespace DalriZo.Tests
             _admin = TestData.User();
             _cashier = TestData.User("cashier", "Cashier");
             StockMovementService.EnsureActivated();
-        }
-
-        private static int Scalar(string sql)
-        {
-            using var c = Database.GetConnection();
-            return c.ExecuteScalar<int>(sql);
         }
 
         private static void Select(DataGridView grid, Func<DataGridViewRow, bool> match)

@@ -1,6 +1,7 @@
 /*
  * Test support: starts one stand-in from stubs/ (python3) on a free 127.0.0.1 port with its own
- * data folder, waits until it listens, and stops it and deletes the folder on Dispose.
+ * data folder, waits until it listens, and stops it and deletes the folder on Dispose. Post plays
+ * the stand-in's other party (an M-Pesa handset); Run runs any other command and returns its output.
  */
 using System.Diagnostics;
 using System.Net;
@@ -60,6 +61,22 @@ namespace DalriZo.Tests
             while (!File.Exists(Path.Combine(dir, "stubs", script)))
                 dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar)) ?? throw new FileNotFoundException(script);
             return Path.Combine(dir, "stubs", script);
+        }
+
+        /// <summary>Posts an empty body to a path of the stand-in, as its other party would (e.g. a handset answering a push).</summary>
+        public void Post(string path)
+        {
+            using var client = new WebClient();
+            client.UploadString(Url + path, "");
+        }
+
+        /// <summary>Runs a command, waits for it to end and returns its standard output.</summary>
+        public static string Run(string file, string arguments)
+        {
+            using var process = Process.Start(new ProcessStartInfo(file, arguments) { UseShellExecute = false, RedirectStandardOutput = true })!;
+            string output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            return output;
         }
 
         /// <summary>Stops the stand-in and deletes its data folder.</summary>

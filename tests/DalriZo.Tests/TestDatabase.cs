@@ -1,7 +1,8 @@
 /*
  * Test support: one fresh database per test. The program keeps its database at a fixed path, so
- * the tests run one at a time and each starts from a newly created, empty database.
+ * the tests run one at a time and each starts from a newly created, empty database; Scalar reads it.
  */
+using Dapper;
 using DalriZo.Data;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -16,6 +17,13 @@ namespace DalriZo.Tests
             Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
             File.Delete(DatabaseInitializer.DatabasePath);
             DatabaseInitializer.Initialize();
+        }
+
+        /// <summary>Reads one number from the database.</summary>
+        protected static int Scalar(string sql)
+        {
+            using var conn = Database.GetConnection();
+            return conn.ExecuteScalar<int>(sql);
         }
     }
 }

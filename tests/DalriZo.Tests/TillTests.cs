@@ -2,60 +2,19 @@
  * Tests of sign-in, the till's dialogs and the checkout: each screen is built as the program builds
  * it and driven through its own handlers, while a timer answers the message boxes it opens.
  */
-using System.Reflection;
 using Dapper;
 using DalriZo.Common;
 using DalriZo.Data;
 using DalriZo.Forms;
 using DalriZo.Models;
 using DalriZo.Services;
+using static DalriZo.Tests.FormDriver;
 
 namespace DalriZo.Tests
 {
     /// <summary>Sign-in, the till's dialogs and the checkout, driven through their own handlers.</summary>
     public class TillTests : DatabaseTest
     {
-        /// <summary>
-        /// Runs act while a timer answers each modal window that opens: message and question boxes
-        /// are closed with reply and their titles returned; any other form is handed to drive.
-        /// </summary>
-        private static List<string> Answering(Action act, Action<Form>? drive = null, DialogResult reply = DialogResult.Yes)
-        {
-            var titles = new List<string>();
-            var seen = new HashSet<Form>();
-            using var timer = new System.Windows.Forms.Timer { Interval = 50 };
-            timer.Tick += (_, _) =>
-            {
-                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && seen.Add(f)).ToList())
-                {
-                    if (form is CustomDialogForm)
-                    {
-                        titles.Add(form.Text);
-                        form.DialogResult = reply;
-                    }
-                    else
-                    {
-                        drive?.Invoke(form);
-                    }
-                }
-            };
-            timer.Start();
-            act();
-            return titles;
-        }
-
-        private static T Get<T>(object form, string field) =>
-            (T)form.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(form);
-
-        private static void Call(object form, string handler) =>
-            form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(form, new object?[] { null, EventArgs.Empty });
-
-        private static void Type(object form, string field, string text) => Get<Control>(form, field).Text = text;
-
-        /// <summary>Runs the message loop until done holds, for at most 20 seconds.</summary>
-        private static List<SaleItem> Cart(Product product, int quantity) =>
-            new() { new SaleItem { ProductId = product.Id, ProductName = product.Name, Quantity = quantity, Price = product.Price, CostPrice = product.BuyingPrice } };
-
         private static Sale SaleRow(int id) => SalesService.GetSaleById(id)!;
 
         [Fact]
@@ -64,7 +23,7 @@ namespace DalriZo.Tests
             using var form = new WelcomeForm();
             Assert.False(form.ProceedClicked);
 
-            Call(form, "btnProceed_Click");
+            Invoke(form, "btnProceed_Click");
 
             Assert.True(form.ProceedClicked);
         }
@@ -76,11 +35,11 @@ namespace DalriZo.Tests
             foreach (var (field, text) in new[] { ("txtUsername", "boss"), ("txtPassword", "pw1"), ("txtConfirmPassword", "pw1"), ("txtBusinessName", "Duka"), ("txtPhone", "0711000000") })
                 Type(form, field, text);
 
-            Assert.Equal(new[] { "Details Required" }, Answering(() => Call(form, "btnRegister_Click")));
+            Assert.Equal(new[] { "Details Required" }, Titles(Click(form, "btnRegister_Click")));
             Assert.False(AuthService.HasAnyUser());
 
             Type(form, "txtLocation", "Thika");
-            Answering(() => Call(form, "btnRegister_Click"));
+            Click(form, "btnRegister_Click");
 
             var user = AuthService.Login("boss", "pw1");
             Assert.Equal("Admin", user!.Role);
@@ -96,11 +55,11 @@ namespace DalriZo.Tests
             Type(form, "txtUsername", "admin");
             Type(form, "txtPassword", "wrong");
 
-            Assert.Equal(new[] { "Sign In Failed" }, Answering(() => Call(form, "btnLogin_Click")));
+            Assert.Equal(new[] { "Sign In Failed" }, Titles(Click(form, "btnLogin_Click")));
             Assert.Null(form.LoggedInUser);
 
             Type(form, "txtPassword", "secret");
-            Call(form, "btnLogin_Click");
+            Invoke(form, "btnLogin_Click");
             Assert.Equal(admin.Id, form.LoggedInUser!.Id);
             Assert.Equal("Test Shop", form.LoggedInUser.BusinessName);
         }
@@ -132,9 +91,9 @@ namespace DalriZo.Tests
             using var form = new QuantityPromptForm("Sugar", 150m, 5, "Packet");
             Type(form, "txtQuantity", "6");
 
-            Assert.Equal(new[] { "Insufficient Stock" }, Answering(() => Call(form, "btnOk_Click")));
+            Assert.Equal(new[] { "Insufficient Stock" }, Titles(Click(form, "btnOk_Click")));
             Type(form, "txtQuantity", "5");
-            Call(form, "btnOk_Click");
+            Invoke(form, "btnOk_Click");
 
             Assert.Equal(DialogResult.OK, form.DialogResult);
             Assert.Equal(5, form.SelectedQuantity);
@@ -148,10 +107,10 @@ namespace DalriZo.Tests
             using var form = new DiscountForm(1000m, current);
             Type(form, "txtValue", "1000");
 
-            Assert.Equal(new[] { "Invalid Discount" }, Answering(() => Call(form, "btnApply_Click")));
+            Assert.Equal(new[] { "Invalid Discount" }, Titles(Click(form, "btnApply_Click")));
             Get<RadioButton>(form, "rbPercentage").Checked = true;
             Type(form, "txtValue", "12.5");
-            Call(form, "btnApply_Click");
+            Invoke(form, "btnApply_Click");
 
             Assert.Equal(125m, form.SelectedDiscount!.CalculatedAmount);
             Assert.Equal(50m, current.CalculatedAmount);
@@ -161,7 +120,7 @@ namespace DalriZo.Tests
         public void Checkout_options_hand_back_the_choice()
         {
             using var form = new CheckoutOptionsForm();
-            form.GetType().GetMethod("Choose", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(form, new object[] { CheckoutOption.CreditSale });
+            Invoke(form, "Choose", CheckoutOption.CreditSale);
 
             Assert.Equal(CheckoutOption.CreditSale, form.SelectedOption);
             Assert.Equal(DialogResult.OK, form.DialogResult);
@@ -172,17 +131,17 @@ namespace DalriZo.Tests
         {
             var admin = TestData.User();
             var product = TestData.Product(admin, stock: 10);
-            var cart = Cart(product, 2);
+            var cart = TestData.Cart(product, 2);
             using var form = new CreditSaleCompleteForm(cart, 200m, 0m, 200m, null);
 
-            Assert.Equal(new[] { "Customer Required" }, Answering(() => Call(form, "btnConfirm_Click")));
-            Answering(() => Call(form, "btnSelectCustomer_Click"), picker =>
+            Assert.Equal(new[] { "Customer Required" }, Titles(Click(form, "btnConfirm_Click")));
+            Click(form, "btnSelectCustomer_Click", picker =>
             {
                 Type(picker, "txtName", "Wanjiru");
                 Type(picker, "txtPhone", "0722000111");
-                Call(picker, "btnSave_Click");
+                Invoke(picker, "btnSave_Click");
             });
-            Call(form, "btnConfirm_Click");
+            Invoke(form, "btnConfirm_Click");
             Assert.Equal(DialogResult.OK, form.DialogResult);
 
             int id = UnpaidSalesService.CreateUnpaidSaleAtomic(cart, DateTime.Now, 200m, 0m, 200m, admin.Id, form.SelectedCustomer!.Id);
@@ -206,7 +165,7 @@ namespace DalriZo.Tests
 
             Assert.Equal(2, grid.Rows.Count);
             grid.CurrentCell = grid.Rows[1].Cells[0];
-            Call(form, "btnSelect_Click");
+            Invoke(form, "btnSelect_Click");
 
             Assert.Equal(ServiceService.GetActiveServices()[1].Name, form.SelectedService!.Name);
             Assert.Equal("Printing", form.SelectedService.CategoryName);
@@ -220,12 +179,12 @@ namespace DalriZo.Tests
         {
             var admin = TestData.User();
             var product = TestData.Product(admin, price: 365m);
-            using var form = new CheckoutPaymentForm(Cart(product, 1), 365m, 0m, 365m, admin.Id, null, "", "");
-            Call(form, method);
+            using var form = new CheckoutPaymentForm(TestData.Cart(product, 1), 365m, 0m, 365m, admin.Id, null, "", "");
+            Invoke(form, method);
             Type(form, "txtCashAmount", cash);
             Type(form, "txtMpesaAmount", mpesa);
             Type(form, "txtmpesaCode", code);
-            Call(form, "btnCompleteSale_Click");
+            Invoke(form, "btnCompleteSale_Click");
 
             Assert.Equal(CheckoutPaymentForm.CheckoutResult.Paid, form.Result);
             var sale = SaleRow(SalesService.ProcessSaleAtomic(form.CheckoutData!));
@@ -243,19 +202,18 @@ namespace DalriZo.Tests
             var admin = TestData.User();
             var product = TestData.Product(admin, price: 365m);
             var customer = CustomerService.SaveOrGetCustomer("Kamau", "0722000111");
-            using var form = new CheckoutPaymentForm(Cart(product, 1), 365m, 0m, 365m, admin.Id, customer.Id, customer.Name, customer.Phone);
-            Call(form, "pnlMpesaMethod_Click");
+            using var form = new CheckoutPaymentForm(TestData.Cart(product, 1), 365m, 0m, 365m, admin.Id, customer.Id, customer.Name, customer.Phone);
+            Invoke(form, "pnlMpesaMethod_Click");
 
             // The push handler is async: its continuations are run on this thread.
             TestThreadContext.Use(context =>
             {
-                Call(form, "btnSendPush_Click");
+                Invoke(form, "btnSendPush_Click");
                 context.RunUntil(() => Get<string?>(form, "_checkoutRequestId") != null);
-                using (var handset = new System.Net.WebClient())
-                    handset.UploadString($"{gateway.Url}/handset/confirm?id={Get<string>(form, "_checkoutRequestId")}", "");
+                gateway.Post($"/handset/confirm?id={Get<string>(form, "_checkoutRequestId")}");
                 context.RunUntil(() => Get<bool>(form, "_checkoutLocked"));
             });
-            Call(form, "btnCompleteSale_Click");
+            Invoke(form, "btnCompleteSale_Click");
 
             var sale = SaleRow(SalesService.ProcessSaleAtomic(form.CheckoutData!));
             Assert.Equal(("Mpesa", 365m, "Paid"), (sale.PaymentMethod, sale.MpesaAmount, sale.Status));
@@ -267,25 +225,25 @@ namespace DalriZo.Tests
             var admin = TestData.User();
             var product = TestData.Product(admin, price: 300m);
             var customer = CustomerService.SaveOrGetCustomer("Otieno", "0733000222");
-            using var checkout = new CheckoutPaymentForm(Cart(product, 1), 300m, 0m, 300m, admin.Id, customer.Id, customer.Name, customer.Phone);
-            Assert.Equal(new[] { "Payment Required" }, Answering(() => Call(checkout, "btnCompleteSale_Click")));
+            using var checkout = new CheckoutPaymentForm(TestData.Cart(product, 1), 300m, 0m, 300m, admin.Id, customer.Id, customer.Name, customer.Phone);
+            Assert.Equal(new[] { "Payment Required" }, Titles(Click(checkout, "btnCompleteSale_Click")));
             Type(checkout, "txtCashAmount", "100");
-            Call(checkout, "btnCompleteSale_Click");
+            Invoke(checkout, "btnCompleteSale_Click");
             int saleId = SalesService.ProcessSaleAtomic(checkout.CheckoutData!);
             Assert.Equal((200m, "Partial"), (SaleRow(saleId).Balance, SaleRow(saleId).Status));
 
             using var mySales = new MySalesForm(admin);
-            var titles = Answering(() => Call(mySales, "btnPayBalance_Click"), pay =>
+            var titles = Titles(Click(mySales, "btnPayBalance_Click", pay =>
             {
                 Type(pay, "txtCashAmount", "500");
-                Call(pay, "btnCompleteSale_Click");
-            });
+                Invoke(pay, "btnCompleteSale_Click");
+            }));
 
             Assert.Contains("Payment Recorded", titles);
             var sale = SaleRow(saleId);
             Assert.Equal((0m, 300m, 300m, "Paid"), (sale.Balance, sale.AmountPaid, sale.CashAmount, sale.Status));
             Assert.Equal(2, SalesService.GetSalePayments(saleId).Count);
-            Assert.Contains("Payment Not Recorded", Answering(() => Call(mySales, "btnPayBalance_Click")));
+            Assert.Contains("Payment Not Recorded", Titles(Click(mySales, "btnPayBalance_Click")));
         }
 
         [Fact]
@@ -294,16 +252,12 @@ namespace DalriZo.Tests
             var admin = TestData.User();
             var cashier = TestData.User("cash", "Cashier");
             var product = TestData.Product(admin, stock: 10, price: 100m);
-            int saleId = SalesService.ProcessSaleAtomic(new CheckoutResultData
-            {
-                PaymentMethod = "Cash", CashAmount = 300m, AmountPaid = 300m, UserId = admin.Id,
-                Cart = Cart(product, 3), SubTotal = 300m, GrandTotal = 300m
-            });
+            int saleId = TestData.Sale(admin, product, 3);
 
             Assert.Equal(0, Get<DataGridView>(new MySalesForm(cashier), "dgvSales").Rows.Count);
             using var form = new MySalesForm(admin);
             Assert.Single(Get<DataGridView>(form, "dgvItems").Rows.Cast<DataGridViewRow>());
-            Answering(() => Call(form, "btnDeleteSale_Click"));
+            Click(form, "btnDeleteSale_Click");
 
             Assert.Null(SalesService.GetSaleById(saleId));
             Assert.Equal(10, SalesService.GetProductByBarcode(product.Barcode)!.Stock);
@@ -316,10 +270,10 @@ namespace DalriZo.Tests
             var admin = TestData.User();
             var product = TestData.Product(admin, price: 850m);
             var customer = CustomerService.SaveOrGetCustomer("Achieng", "0744000333");
-            int invoice = UnpaidSalesService.CreateUnpaidSaleAtomic(Cart(product, 1), DateTime.Now, 850m, 0m, 850m, admin.Id, customer.Id);
-            using var form = new CheckoutPaymentForm(Cart(product, 1), 850m, 0m, 850m, admin.Id, customer.Id, customer.Name, customer.Phone, true, false);
+            int invoice = UnpaidSalesService.CreateUnpaidSaleAtomic(TestData.Cart(product, 1), DateTime.Now, 850m, 0m, 850m, admin.Id, customer.Id);
+            using var form = new CheckoutPaymentForm(TestData.Cart(product, 1), 850m, 0m, 850m, admin.Id, customer.Id, customer.Name, customer.Phone, true, false);
             Type(form, "txtCashAmount", "1000");
-            Call(form, "btnCompleteSale_Click");
+            Invoke(form, "btnCompleteSale_Click");
 
             var payment = form.CheckoutData!;
             int saleId = UnpaidSalesService.ConvertUnpaidToPaidAtomic(invoice, admin.Id, payment.PaymentMethod, payment.CashAmount, payment.MpesaAmount);
@@ -335,13 +289,13 @@ namespace DalriZo.Tests
             TestData.Product(admin, price: 250m);
             using var form = new AddPastSaleFom(admin);
             Get<ComboBox>(form, "cmbProducts").SelectedIndex = 0;
-            Call(form, "btnAddProduct_Click");
+            Invoke(form, "btnAddProduct_Click");
             Get<DateTimePicker>(form, "dtSaleDate").Value = new DateTime(2026, 1, 5, 10, 0, 0);
 
-            Answering(() => Call(form, "btnSave_Click"), pay =>
+            Click(form, "btnSave_Click", pay =>
             {
                 Type(pay, "txtCashAmount", "300");
-                Call(pay, "btnCompleteSale_Click");
+                Invoke(pay, "btnCompleteSale_Click");
             });
 
             var sale = SalesService.GetSalesByRange(new DateTime(2026, 1, 5), new DateTime(2026, 1, 5)).Single();
@@ -356,9 +310,9 @@ namespace DalriZo.Tests
             Type(form, "txtAmount", "450");
             Type(form, "cmbCategory", "Transport");
 
-            Assert.Equal(new[] { "Details Required" }, Answering(() => Call(form, "btnSave_Click")));
+            Assert.Equal(new[] { "Details Required" }, Titles(Click(form, "btnSave_Click")));
             Type(form, "txtDescription", "Boda to the market");
-            Answering(() => Call(form, "btnSave_Click"));
+            Click(form, "btnSave_Click");
 
             Assert.Equal(450m, ExpenseService.GetTotalExpenses(DateTime.Today, DateTime.Today));
             Assert.Equal("Transport", ExpenseCategoryService.GetActiveCategories().Single().Name);
@@ -370,10 +324,10 @@ namespace DalriZo.Tests
             using var form = new StkSettingsForm();
             Get<CheckBox>(form, "chkEnabled").Checked = true;
 
-            Assert.Equal(new[] { "Settings Incomplete" }, Answering(() => Call(form, "btnSave_Click")));
+            Assert.Equal(new[] { "Settings Incomplete" }, Titles(Click(form, "btnSave_Click")));
             foreach (var field in new[] { "txtConsumerKey", "txtConsumerSecret", "txtShortCode", "txtPassKey", "txtStoreNumber" })
                 Type(form, field, field.Substring(3) + "-1");
-            Answering(() => Call(form, "btnSave_Click"));
+            Click(form, "btnSave_Click");
 
             Assert.True(StkSettingsService.IsConfigured());
             using var again = new StkSettingsForm();
