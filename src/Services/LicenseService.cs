@@ -2,8 +2,8 @@
  * Keeps this machine's licence in a file in the program's data folder (the database does not exist
  * yet when the licence is checked). A licence is "payload.signature": the Base64 of a JSON object
  * {"machineId","expires"} and the Base64 of its RSA-SHA256 signature by the licensing server. It is
- * valid only when the signature verifies with the configured public key, the machine id is this
- * machine's fingerprint and the expiry date has not passed. TrySyncFromServer asks the licensing
+ * valid only when the signature verifies with the licensing server's public key, the machine id is
+ * this machine's fingerprint and the expiry date has not passed. TrySyncFromServer asks the licensing
  * server about this machine and stores a renewed licence or a revocation; offline it changes nothing.
  */
 using System.Globalization;
@@ -18,6 +18,13 @@ namespace DalriZo.Services
 {
     public static class LicenseService
     {
+        /// <summary>
+        /// The licensing server's RSA public key (XML) that licences are verified with. It is a
+        /// constant, not a setting, so that no setting can pass the licence. That key is the licensing
+        /// server's and is not part of this source, so it is empty here and no licence validates.
+        /// </summary>
+        private const string LicensePublicKey = "";
+
         /// <summary>The licence file, beside the database in the program's data folder.</summary>
         private static string LicensePath =>
             Path.Combine(Path.GetDirectoryName(DatabaseInitializer.DatabasePath)!, "license.dat");
@@ -77,13 +84,13 @@ namespace DalriZo.Services
             {
                 string[] parts = (license ?? "").Split('.');
 
-                if (parts.Length != 2 || string.IsNullOrWhiteSpace(ServerSettings.LicensePublicKey))
+                if (parts.Length != 2 || string.IsNullOrWhiteSpace(LicensePublicKey))
                     return false;
 
                 byte[] payload = Convert.FromBase64String(parts[0]);
 
                 using var rsa = RSA.Create();
-                rsa.FromXmlString(ServerSettings.LicensePublicKey);
+                rsa.FromXmlString(LicensePublicKey);
 
                 if (!rsa.VerifyData(payload, Convert.FromBase64String(parts[1]), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1))
                     return false;

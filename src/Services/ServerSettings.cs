@@ -1,9 +1,8 @@
 /*
- * Holds the addresses of the outside servers (licensing, update manifest, M-Pesa) and the
- * licensing server's public key, read once from App.config's appSettings. They are not kept in
- * the database because the licence is checked before the database exists. The properties are
- * settable so that a test can point them at the stand-ins in stubs/. Also holds the one
- * HttpClient that the licence, tracking and update services share.
+ * Holds the addresses of the outside servers (licensing, update manifest, M-Pesa), read once from
+ * App.config's appSettings. They are not kept in the database because the licence is checked
+ * before the database exists. The properties are settable so that a test can point them at the
+ * stand-ins in stubs/. Also holds the one HttpClient that the licence, tracking and update services share.
  */
 using System.Configuration;
 using System.Net.Http;
@@ -20,9 +19,6 @@ namespace DalriZo.Services
 
         /// <summary>Base address of the M-Pesa Daraja API, without a trailing slash.</summary>
         public static string MpesaBaseUrl { get; set; } = ConfigurationManager.AppSettings["MpesaBaseUrl"] ?? "";
-
-        /// <summary>RSA public key (XML) of the licensing server; licences are verified with it.</summary>
-        public static string LicensePublicKey { get; set; } = ConfigurationManager.AppSettings["LicensePublicKey"] ?? "";
 
         /// <summary>
         /// Shared client with a short timeout, because the licence calls block the UI thread.
