@@ -57,6 +57,9 @@ namespace DalriZo.Forms
             // afterwards.
             CustomerService.NormalizeStoredPhoneNumbers();
             _allCustomers = CustomerService.GetAllCustomers();
+            // Mono throws when a swap leaves the grid's current row past the new list's end, so
+            // every swap of the list (here and in the search) first moves to the first row.
+            _bindingSource.Position = 0;
             _bindingSource.DataSource = _allCustomers;
             dgvCustomers.DataSource = _bindingSource;
 
@@ -133,6 +136,7 @@ namespace DalriZo.Forms
             // Empty text after trimming restores the full list.
             if (string.IsNullOrWhiteSpace(query))
             {
+                _bindingSource.Position = 0;
                 _bindingSource.DataSource = _allCustomers;
                 return;
             }
@@ -146,6 +150,7 @@ namespace DalriZo.Forms
                     : (!string.IsNullOrWhiteSpace(c.Phone) && c.Phone.Contains(normalizedPhone)))
                 .ToList();
 
+            _bindingSource.Position = 0;
             _bindingSource.DataSource = filtered;
         }
 

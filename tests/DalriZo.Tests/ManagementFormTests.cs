@@ -1,7 +1,8 @@
 /*
  * Tests of the management console: every card opens its screen or, while there is no licence, the
  * upgrade prompt; Restart and Logout ask first, and Logout closes the console and its owner; an
- * incomplete business profile is asked for on Load; two screens behind cards open under Mono.
+ * incomplete business profile is asked for on Load; two screens behind cards open under Mono, and a
+ * customer search that shortens the list leaves the customer screen open.
  */
 using DalriZo.Forms;
 using DalriZo.Services;
@@ -126,6 +127,24 @@ namespace DalriZo.Tests
             CustomerService.SaveOrGetCustomer("Jane", "0711000111");
             using var customers = new CustomersForm();
             Assert.Equal(1, Get<DataGridView>(customers, "dgvCustomers").Rows.Count);
+        }
+
+        [Fact]
+        public void A_customer_search_with_the_last_customer_selected_shows_the_matches_and_the_screen_stays_open()
+        {
+            foreach (var (name, phone) in new[] { ("Otieno", "0711000001"), ("Ann", "0711000002"), ("Bob", "0711000003"), ("Mary", "0711000004") })
+            {
+                CustomerService.SaveOrGetCustomer(name, phone);
+            }
+            using var customers = new CustomersForm();
+            customers.Show();
+            var grid = Get<DataGridView>(customers, "dgvCustomers");
+            grid.CurrentCell = grid.Rows[3].Cells[0];
+
+            Type(customers, "txtSearch", "o");
+
+            Assert.Equal(new[] { "Bob", "Otieno" }, grid.Rows.Cast<DataGridViewRow>().Select(r => ((Models.Customer)r.DataBoundItem).Name).OrderBy(n => n));
+            Assert.True(customers.Visible);
         }
     }
 }
