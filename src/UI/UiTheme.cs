@@ -7,9 +7,11 @@ namespace DalriZo.UI
     public static class UiTheme
     {
         /// <summary>
-        /// Large bold font for the totals shown under a report.
+        /// Bold font for the totals shown under a report, small enough that a total in the
+        /// millions ("Total Expenses: KES 1,234,567.89") fits the report's 300-pixel labels on one
+        /// line, also where a wider font stands in for Segoe UI.
         /// </summary>
-        public static Font FontBigTotal { get; } = new Font("Segoe UI", 16F, FontStyle.Bold);
+        public static Font FontBigTotal { get; } = new Font("Segoe UI", 11F, FontStyle.Bold);
 
         /// <summary>
         /// Main brand blue, also used for grid selection.
