@@ -105,6 +105,7 @@ namespace DalriZo.Forms
             }
 
             dgvProducts.DataSource = rows;
+            dgvProducts.ClearSelection();
             ShowInEditor(null);
         }
 

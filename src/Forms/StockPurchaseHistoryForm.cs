@@ -65,7 +65,7 @@ namespace DalriZo.Forms
                 txtProduct.Text,
                 dtFrom.Checked ? dtFrom.Value.Date : null,
                 dtTo.Checked ? dtTo.Value.Date : null);
-            ShowDetails(null);
+            ShowDetails(SelectedPurchase());
         }
 
         /// <summary>Hides the ids and formats dates and amounts after each binding.</summary>

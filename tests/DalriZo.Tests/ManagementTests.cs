@@ -249,7 +249,7 @@ namespace DalriZo.Tests
         }
 
         [Fact]
-        public void History_filters_by_supplier_and_only_an_admin_deletes_a_purchase()
+        public void History_filters_by_supplier_shows_the_found_purchase_and_only_an_admin_deletes_it()
         {
             TestData.Product(_admin, "4001", stock: 0);
             Purchase(AddSupplier("Acme"), ("Item 4001", 5, 10m));
@@ -257,11 +257,13 @@ namespace DalriZo.Tests
 
             using (var history = new StockPurchaseHistoryForm(_cashier))
             {
+                history.Show();
                 Get<ComboBox>(history, "cmbSupplier").SelectedIndex = 2;
                 Click(history, "LoadHistory");
                 var grid = Get<DataGridView>(history, "dgvPurchases");
                 Assert.Equal("Bidco", ((PurchaseHistoryItem)grid.Rows.Cast<DataGridViewRow>().Single().DataBoundItem).SupplierName);
-                Select(grid, r => true);
+                Assert.Contains("Supplier: Bidco", Get<Label>(history, "lblDetails").Text);
+                Assert.Equal(2, Get<DataGridView>(history, "dgvItems").Rows.Cast<DataGridViewRow>().Single().Cells["Quantity"].Value);
                 Assert.Contains("Only administrators", Click(history, "btnDelete_Click").Last());
             }
 
