@@ -79,8 +79,9 @@ namespace DalriZo.Forms
         }
 
         /// <summary>
-        /// Lists the products matching the search box (all when it is blank) and empties the editor.
-        /// The editor follows the grid's selection: a selected row is edited, no selection adds.
+        /// Lists the products matching the search box (all when it is blank) with no row selected, and
+        /// empties the editor. The editor follows the grid's selection: a selected row is edited, no
+        /// selection adds.
         /// </summary>
         private void LoadProducts()
         {
@@ -110,8 +111,8 @@ namespace DalriZo.Forms
         }
 
         /// <summary>
-        /// Runs after every binding (the grid binds again when it is first shown): hides the ids,
-        /// names the columns and starts with no row selected, so the editor holds a new product.
+        /// Runs after every binding (the grid binds again when it is first shown): hides the ids and
+        /// names the columns.
         /// </summary>
         private void ConfigureGrid()
         {
@@ -125,7 +126,6 @@ namespace DalriZo.Forms
             dgvProducts.Columns["Price"].HeaderText = "Selling Price";
             dgvProducts.Columns["UnitOfMeasure"].HeaderText = "Unit";
             dgvProducts.Columns["IsActive"].HeaderText = "Active";
-            dgvProducts.ClearSelection();
         }
 
         /// <summary>The selected row's product, or null when no row is selected.</summary>
