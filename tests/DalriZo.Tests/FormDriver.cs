@@ -1,8 +1,8 @@
 /*
  * Test support: drives forms as a user does. A private handler is called by name, and the modal
  * windows it opens are answered from a timer: message boxes with their Yes/OK (or No) button and
- * any other window by the test's own answer; what the message boxes said is returned ("title:
- * message"; Titles keeps the titles).
+ * any other window by the test's own answer (without one, it is left to the program's own code);
+ * what the message boxes said is returned ("title: message"; Titles keeps the titles).
  */
 using System.Reflection;
 using DalriZo.Forms;
@@ -41,7 +41,8 @@ namespace DalriZo.Tests
 
         /// <summary>Runs the action, answering each message box with its accept button (its cancel
         /// button when <paramref name="accept"/> is false) and any other modal window with
-        /// <paramref name="answer"/>; returns "title: message" of each message box shown.</summary>
+        /// <paramref name="answer"/> (without one, it is left to the program's own code); returns
+        /// "title: message" of each message box shown.</summary>
         public static List<string> Answer(Action action, Action<Form>? answer = null, bool accept = true)
         {
             var shown = new List<string>();
@@ -58,7 +59,7 @@ namespace DalriZo.Tests
                     }
                     else
                     {
-                        answer!(f);
+                        answer?.Invoke(f);
                     }
                 }
             };
