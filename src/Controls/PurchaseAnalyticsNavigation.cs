@@ -24,8 +24,8 @@ namespace DalriZo.Controls
         private readonly List<NavigationItem> _items = new();
 
         /// <summary>
-        /// Starts as Dashboard without any entry highlighted; entries are only restyled when
-        /// SelectReport is called with a different report.
+        /// Starts as Dashboard; BuildNavigation highlights its entry, and SelectReport restyles the
+        /// entries when it is called with a different report.
         /// </summary>
         private PurchaseAnalyticsReportType _selectedReport = PurchaseAnalyticsReportType.Dashboard;
 
@@ -76,8 +76,9 @@ namespace DalriZo.Controls
 
             SuspendLayout();
             // Both the lookup list and the visible controls are emptied, so a rebuild replaces the
-            // entries rather than appending. The stored selection is kept, and the new entries
-            // start unhighlighted.
+            // entries rather than appending; the old entries are disposed. The stored selection is
+            // kept, and its new entry is highlighted below.
+            _items.ForEach(old => old.Dispose());
             _items.Clear();
             _container.ClearItems();
 
@@ -91,6 +92,7 @@ namespace DalriZo.Controls
                 _container.AddItem(item);
             }
 
+            UpdateSelection(_selectedReport);
             ResumeLayout(true);
         }
 
@@ -380,6 +382,11 @@ namespace DalriZo.Controls
             }
 
             /// <summary>
+            /// Bold copy of the theme's navigation font, shared by every highlighted entry.
+            /// </summary>
+            private static readonly Font SelectedFont = new Font(PurchaseAnalyticsTheme.NavigationFont, FontStyle.Bold);
+
+            /// <summary>
             /// Switches between the highlighted look and the default look. The highlighted look has
             /// a brand background, white text and icon, bold text and a visible accent. Calling it
             /// again with the same value reapplies the same styling.
@@ -394,11 +401,7 @@ namespace DalriZo.Controls
                     BackColor = PurchaseAnalyticsTheme.BrandPrimary;
                     _lblText.ForeColor = Color.White;
                     _lblIcon.ForeColor = Color.White;
-                    // The bold variant is derived from the theme's navigation font each time the
-                    // entry is selected.
-                    _lblText.Font = new Font(
-                        PurchaseAnalyticsTheme.NavigationFont,
-                        FontStyle.Bold);
+                    _lblText.Font = SelectedFont;
                 }
                 else
                 {

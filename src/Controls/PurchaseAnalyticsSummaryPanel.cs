@@ -43,6 +43,8 @@ namespace DalriZo.Controls
 
         public void Clear()
         {
+            // The cards are disposed, which also takes them out of the flow panel.
+            _cards.ForEach(card => card.Dispose());
             _cards.Clear();
             _container.ClearCards();
             // With no cards left, this layout pass returns at once.
@@ -227,20 +229,21 @@ namespace DalriZo.Controls
                 // before the container has been laid out, also skips the pass.
                 if (_flowPanel.Controls.Count == 0) return;
 
-                int availableWidth = ClientSize.Width - Padding.Left - Padding.Right;
+                int availableWidth = _flowPanel.ClientSize.Width - _flowPanel.Padding.Horizontal;
                 if (availableWidth <= 0) return;
 
                 const int minCardWidth = 180;
-                const int spacing = 10;
+                // Each card's 6-pixel margins on both sides.
+                const int spacing = 12;
                 const int maxCardWidth = 240;
 
-                // Columns is how many 190-pixel slots fit, with at least one. The width then
-                // splits the space left after one 10-pixel gap more than the column count, and is
-                // clamped to 180..240. For example, 800 available gives 800/190 = 4 columns and
-                // (800-50)/4 = 187. 280 gives 1 column, and 260 is clamped to 240. 80 gives 1
-                // column, and 60 is raised to 180.
+                // Columns is how many 192-pixel slots (a card and its margins) fit inside the flow
+                // panel's padding, with at least one. The width then splits the space left after
+                // the margins, and is clamped to 180..240. For example, 800 available gives
+                // 800/192 = 4 columns and (800-48)/4 = 188. 280 gives 1 column, and 268 is clamped
+                // to 240. 80 gives 1 column, and 68 is raised to 180.
                 int columns = Math.Max(1, availableWidth / (minCardWidth + spacing));
-                int cardWidth = (availableWidth - (columns + 1) * spacing) / columns;
+                int cardWidth = (availableWidth - columns * spacing) / columns;
                 cardWidth = Math.Max(minCardWidth, Math.Min(maxCardWidth, cardWidth));
 
                 foreach (Control card in _flowPanel.Controls)

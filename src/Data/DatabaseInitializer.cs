@@ -1539,17 +1539,17 @@ FROM StockMovements;
             // BuyingPrice of its product, through the correlated subquery on ProductId. For
             // example, a line for product 12 with CostPrice 0 reads 80 afterwards if product 12's
             // BuyingPrice is 80. The price used is the one stored now, not the one at the time of
-            // the sale.
+            // the sale; a line with no such product (a service or a deleted product) keeps 0.
             try
             {
                 saleItemCmd.CommandText =
                 @"
         UPDATE SaleItems
-        SET CostPrice = (
+        SET CostPrice = COALESCE((
             SELECT BuyingPrice
             FROM Products
             WHERE Products.Id = SaleItems.ProductId
-        )
+        ), 0)
         WHERE CostPrice = 0;
     ";
 

@@ -57,7 +57,9 @@ public class AdminForm : Form
             MessageBox.Show("Access denied.", "Security",
                 MessageBoxButtons.OK, MessageBoxIcon.Error);
 
-            Close();
+            // Closed on Load: before the handle exists Close disposes the form, and the caller's
+            // ShowDialog would throw.
+            Load += (s, e) => Close();
         }
     }
 

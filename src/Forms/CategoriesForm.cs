@@ -46,8 +46,8 @@ namespace DalriZo.Forms
                 return;
             }
 
-            // The catch takes any exception from AddCategory, so every failure shows the duplicate
-            // warning and leaves the typed name in the box.
+            // A unique-constraint failure shows the duplicate warning, any other failure its own
+            // message; both leave the typed name in the box.
             try
             {
                 CategoryService.AddCategory(categoryName);
@@ -55,12 +55,16 @@ namespace DalriZo.Forms
                 txtCategoryName.Clear();
                 LoadCategories();
             }
-            catch
+            catch (Microsoft.Data.Sqlite.SqliteException ex) when (ex.SqliteErrorCode == 19)
             {
                 CustomMessageBox.ShowBox(
                     "Duplicate Category",
                     "Category already exists.",
                     CustomMessageType.Warning);
+            }
+            catch (Exception ex)
+            {
+                CustomMessageBox.ShowBox("Category Not Added", ex.Message, CustomMessageType.Error);
             }
         }
 

@@ -62,6 +62,8 @@ namespace DalriZo.Forms
             _bindingSource.Position = 0;
             _bindingSource.DataSource = _allCustomers;
             dgvCustomers.DataSource = _bindingSource;
+            // The search still in the box is applied to the new list.
+            TxtSearch_TextChanged(txtSearch, EventArgs.Empty);
 
             // Grid columns are generated from the bound objects' properties, and each header is
             // renamed only if that column exists, so a missing one is skipped instead of throwing.
@@ -290,8 +292,18 @@ namespace DalriZo.Forms
                 csv.AppendLine($"{Escape(name)},{Escape(phone)},{Escape(created)}");
             }
 
-            // Overwrites any existing file at the chosen path.
-            File.WriteAllText(saveDialog.FileName, csv.ToString(), Encoding.UTF8);
+            // Overwrites any existing file at the chosen path; a file that cannot be written is
+            // reported.
+            try
+            {
+                File.WriteAllText(saveDialog.FileName, csv.ToString(), Encoding.UTF8);
+            }
+            catch (Exception ex)
+            {
+                CustomMessageBox.ShowBox("Export Failed", ex.Message, CustomMessageType.Error);
+                return;
+            }
+
             CustomMessageBox.ShowBox("Export Completed", "Customers exported successfully.", CustomMessageType.Success);
         }
 

@@ -71,6 +71,18 @@ namespace DalriZo.Forms
 
             Text = "Management Console";
 
+            // A card cleared off the workspace for another module is disposed, with the fonts
+            // ConfigureLauncherCard gave its title, description and button.
+            flpWorkspace.ControlRemoved += (s, e) =>
+            {
+                foreach (Control child in e.Control.Controls)
+                {
+                    if (child is Label or Button)
+                        child.Font.Dispose();
+                }
+                e.Control.Dispose();
+            };
+
             // The profile check runs on Load, when the form is first shown, after the dashboard
             // cards below have already been built.
             Load += ManagementForm_Load;

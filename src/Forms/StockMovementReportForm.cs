@@ -261,7 +261,7 @@ namespace DalriZo.Forms
             Size size,
             int radius)
         {
-            var path = new GraphicsPath();
+            using var path = new GraphicsPath();
             var diameter = radius * 2;
 
             path.AddArc(0, 0, diameter, diameter, 180, 90);

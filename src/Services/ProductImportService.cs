@@ -56,8 +56,9 @@ namespace DalriZo.Services
             if (headerRow == null) throw new Exception("Excel file is empty.");
 
             // CellsUsed drops empty cells, so the array holds only the non-blank header texts,
-            // trimmed and in column order.
-            var headers = headerRow.CellsUsed()
+            // trimmed and in column order; headerCells keeps each one's sheet column.
+            var headerCells = headerRow.CellsUsed().ToArray();
+            var headers = headerCells
                 .Select(c => c.GetString().Trim())
                 .ToArray();
 
@@ -88,12 +89,12 @@ namespace DalriZo.Services
                     var excelRow = sheet.Row(r);
 
                     // Looks the column up by header name. After ValidateHeaders every name is
-                    // present, so index is never -1, and index + 1 gives ClosedXML's 1-based
-                    // column; the value comes back as displayed text, trimmed.
+                    // present, so index is never -1, and its header cell gives the sheet column;
+                    // the value comes back as displayed text in the invariant culture, trimmed.
                     string Get(string column)
                     {
                         int index = Array.FindIndex(headers, 0, (h) => string.Equals(h, column, StringComparison.OrdinalIgnoreCase));
-                        return excelRow.Cell(index + 1).GetFormattedString().Trim();
+                        return excelRow.Cell(headerCells[index].Address.ColumnNumber).GetFormattedString(System.Globalization.CultureInfo.InvariantCulture).Trim();
                     }
 
                     // Fully blank rows between data rows are ignored and are not counted as

@@ -251,9 +251,8 @@ WHERE Id = @Id;
         }
 
         /// <summary>
-        /// Adds quantity, which may be negative, to the current stock and writes the total. With
-        /// stock 5, -5 gives 0 and is stored, while -7 gives -2 and throws before anything is
-        /// written.
+        /// Adds quantity, which may be negative, to the current stock. With stock 5, -5 gives 0
+        /// and is stored, while -7 gives -2 and throws before anything is written.
         /// </summary>
         public static void AdjustStock(int productId, int quantity)
         {
@@ -269,9 +268,11 @@ WHERE Id = @Id;
             if (newStock < 0)
                 throw new InvalidOperationException("Stock cannot be negative.");
 
+            // The quantity is added to the stored stock, so an adjustment written meanwhile is
+            // kept.
             c.Execute(
-                "UPDATE Products SET Stock = @Stock WHERE Id = @Id",
-                new { Stock = newStock, Id = productId }
+                "UPDATE Products SET Stock = Stock + @Quantity WHERE Id = @Id",
+                new { Quantity = quantity, Id = productId }
             );
         }
 
@@ -291,12 +292,12 @@ WHERE Id = @Id;
             if (current < quantity)
                 return false;
 
-            c.Execute(
-                "UPDATE Products SET Stock = Stock - @Qty WHERE Id = @Id",
+            // The write checks the stock again, so a sale that took the units meanwhile leaves
+            // the row untouched.
+            return c.Execute(
+                "UPDATE Products SET Stock = Stock - @Qty WHERE Id = @Id AND Stock >= @Qty",
                 new { Qty = quantity, Id = productId }
-            );
-
-            return true;
+            ) > 0;
         }
 
         /// <summary>

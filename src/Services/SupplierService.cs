@@ -184,7 +184,8 @@ namespace DalriZo.Services
             );
         }
         /// <summary>
-        /// Sets IsActive back to 1. An Id with no row changes nothing and raises no error.
+        /// Sets IsActive back to 1. An Id with no row changes nothing and raises no error. Refused
+        /// while another active supplier has the same name, as add and update refuse it.
         /// </summary>
         public static void EnableSupplier(User currentUser, int supplierId)
         {
@@ -194,6 +195,21 @@ namespace DalriZo.Services
             }
 
             using var connection = Database.GetConnection();
+
+            int duplicate = connection.ExecuteScalar<int>(
+                @"SELECT COUNT(1)
+          FROM Suppliers s
+          JOIN Suppliers old ON old.Id = @Id
+          WHERE LOWER(TRIM(s.Name)) = LOWER(TRIM(old.Name))
+            AND s.Id <> @Id
+            AND s.IsActive = 1",
+                new { Id = supplierId }
+            );
+
+            if (duplicate > 0)
+            {
+                throw new InvalidOperationException("A supplier with the same name already exists.");
+            }
 
             connection.Execute(
                 @"UPDATE Suppliers

@@ -2,7 +2,8 @@
  * Test support: drives forms as a user does. A private handler is called by name, and the modal
  * windows it opens are answered from a timer: message boxes with their Yes/OK (or No) button and
  * any other window by the test's own answer (without one, it is left to the program's own code);
- * what the message boxes said is returned ("title: message"; Titles keeps the titles).
+ * what the message boxes said is returned ("title: message"; Titles keeps the titles). An async
+ * handler's continuations are run on the test thread, and Mono's save dialog is answered with a path.
  */
 using System.Reflection;
 using DalriZo.Forms;
@@ -38,6 +39,22 @@ namespace DalriZo.Tests
         /// <summary>Invokes a private method, answering its windows as <see cref="Answer"/> does.</summary>
         public static List<string> Click(object form, string method, Action<Form>? answer = null, params object[] args) =>
             Answer(() => Invoke(form, method, args), answer);
+
+        /// <summary>Calls an async handler and runs its continuations here until it has finished.</summary>
+        public static List<string> ClickAsync(Form form, string handler, Action<Form>? answer = null) =>
+            Answer(() => TestThreadContext.Use(context =>
+            {
+                Click(form, handler);
+                context.RunUntil(() => !context.Running);
+            }), answer);
+
+        /// <summary>Answers Mono's save dialog: types the path as the file name and presses Save.</summary>
+        public static void SaveAs(Form dialog, string path)
+        {
+            IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => All(x).Prepend(x));
+            All(dialog).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.Text.EndsWith(".csv")).Text = path;
+            All(dialog).OfType<Button>().First(b => b.Text == "Save").PerformClick();
+        }
 
         /// <summary>Runs the action, answering each message box with its accept button (its cancel
         /// button when <paramref name="accept"/> is false) and any other modal window with

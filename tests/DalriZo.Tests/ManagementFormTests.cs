@@ -1,8 +1,9 @@
 /*
  * Tests of the management console: every card opens its screen or, while there is no licence, the
- * upgrade prompt; Restart and Logout ask first, and Logout closes the console and its owner; an
- * incomplete business profile is asked for on Load; two screens behind cards open under Mono, and a
- * customer search that shortens the list leaves the customer screen open.
+ * upgrade prompt, and a module's cards are released when another is shown; Restart and Logout ask
+ * first, and Logout closes the console and its owner; an incomplete business profile is asked for
+ * on Load; two screens behind cards (and the admin panel) open under Mono, and a customer search
+ * that shortens the list, or an export that fails, leaves the customer screen open.
  */
 using DalriZo.Forms;
 using DalriZo.Services;
@@ -20,10 +21,14 @@ namespace DalriZo.Tests
             using var console = new ManagementForm(TestData.User());
             console.Show();
             var results = new List<string>();
+            var previous = new List<Control>();
 
             foreach (var nav in Get<FlowLayoutPanel>(console, "flpNavigation").Controls.Cast<Button>().ToList())
             {
                 nav.PerformClick();
+                // The cards of the module left behind are released.
+                Assert.All(previous, c => Assert.True(c.IsDisposed));
+                previous = Get<FlowLayoutPanel>(console, "flpWorkspace").Controls.Cast<Control>().ToList();
                 foreach (var card in Get<FlowLayoutPanel>(console, "flpWorkspace").Controls.Cast<Control>().ToList())
                 {
                     string title = card.Controls[2].Text;
@@ -114,7 +119,7 @@ namespace DalriZo.Tests
         }
 
         [Fact]
-        public void Unpaid_sales_refuses_a_cashier_without_breaking_the_dialog_and_customers_open()
+        public void Unpaid_sales_and_the_admin_panel_refuse_a_cashier_without_breaking_the_dialog_and_customers_open()
         {
             var cashier = TestData.User("cash", "Cashier");
             var boxes = Answer(() =>
@@ -123,6 +128,11 @@ namespace DalriZo.Tests
                 unpaid.ShowDialog();
             });
             Assert.Equal(new[] { "Access Denied" }, Titles(boxes));
+            Answer(() =>
+            {
+                using var admin = new AdminForm(cashier);
+                admin.ShowDialog();
+            }, f => f.Close());
 
             CustomerService.SaveOrGetCustomer("Jane", "0711000111");
             using var customers = new CustomersForm();
@@ -130,7 +140,7 @@ namespace DalriZo.Tests
         }
 
         [Fact]
-        public void A_customer_search_with_the_last_customer_selected_shows_the_matches_and_the_screen_stays_open()
+        public void A_customer_search_with_the_last_customer_selected_shows_the_matches_and_a_failed_export_leaves_the_screen_open()
         {
             foreach (var (name, phone) in new[] { ("Otieno", "0711000001"), ("Ann", "0711000002"), ("Bob", "0711000003"), ("Mary", "0711000004") })
             {
@@ -144,6 +154,8 @@ namespace DalriZo.Tests
             Type(customers, "txtSearch", "o");
 
             Assert.Equal(new[] { "Bob", "Otieno" }, grid.Rows.Cast<DataGridViewRow>().Select(r => ((Models.Customer)r.DataBoundItem).Name).OrderBy(n => n));
+            // A file that cannot be written is reported, and the screen stays open.
+            Assert.Equal(new[] { "Export Failed" }, Titles(Click(customers, "btnExport_Click", f => SaveAs(f, "/proc/customers.csv"))));
             Assert.True(customers.Visible);
         }
     }

@@ -86,7 +86,17 @@ namespace DalriZo.Tests
                     ws.Cell(3, 7).Value = "Grains";
                     wb.Save();
                 }
-                Assert.Contains("Imported: 1", Assert.Single(Click(inventory, "ImportWorkbook", null, path)));
+                // Under a locale that writes a decimal comma the sheet's prices read the same.
+                var culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                try
+                {
+                    Assert.Contains("Imported: 1", Assert.Single(Click(inventory, "ImportWorkbook", null, path)));
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                }
                 Assert.Equal(2, Get<DataGridView>(inventory, "dgvProducts").Rows.Count);
             }
 
@@ -205,7 +215,7 @@ namespace DalriZo.Tests
         }
 
         [Fact]
-        public void Suppliers_screen_adds_through_the_details_dialog_which_stays_open_on_a_refusal()
+        public void Suppliers_screen_adds_through_the_details_dialog_which_stays_open_on_a_refusal_and_names_stay_unique()
         {
             using var suppliers = new SuppliersForm(_admin);
             DialogResult result = DialogResult.None;
@@ -230,6 +240,12 @@ namespace DalriZo.Tests
             Click(edit, "btnSave_Click");
             Assert.Equal(DialogResult.OK, edit.DialogResult);
             Assert.Equal("Bidco Ltd", SupplierService.GetSupplierById(saved.Id).Name);
+
+            // A disabled supplier's name taken by a new one: enabling the old one is refused.
+            SupplierService.DisableSupplier(_admin, saved.Id);
+            AddSupplier("BIDCO LTD");
+            Assert.Throws<InvalidOperationException>(() => SupplierService.EnableSupplier(_admin, saved.Id));
+            Assert.False(SupplierService.GetSupplierById(saved.Id).IsActive);
         }
 
         [Fact]
@@ -278,7 +294,7 @@ namespace DalriZo.Tests
         }
 
         [Fact]
-        public void Analytics_reports_follow_the_navigation_and_summarise_price_changes()
+        public void Analytics_reports_follow_the_highlighted_navigation_lay_out_their_cards_and_summarise_price_changes()
         {
             TestData.Product(_admin, "5001", stock: 0);
             int acme = AddSupplier("Acme");
@@ -287,8 +303,19 @@ namespace DalriZo.Tests
             Purchase(acme, ("Item 5001", 1, 12m));
 
             using var analytics = new PurchaseAnalyticsForm();
-            Get<DalriZo.Controls.PurchaseAnalyticsNavigation>(analytics, "navigation").SelectReport(PurchaseAnalyticsReportType.SupplierPriceHistory);
+            var navigation = Get<DalriZo.Controls.PurchaseAnalyticsNavigation>(analytics, "navigation");
+            // 840 pixels for the cards, beside the navigation and within the workspace's padding.
+            analytics.ClientSize = new System.Drawing.Size(240 + 32 + 840, 700);
+            analytics.Show();
+            var dashboardCards = Get<System.Collections.IList>(Get<Control>(analytics, "summaryPanel"), "_cards").Cast<Control>().ToList();
+            Assert.Equal(new object[] { PurchaseAnalyticsReportType.Dashboard }, Highlighted(navigation));
+            Assert.Equal(4, dashboardCards.Count);
+            Assert.Single(dashboardCards.Select(c => c.Top).Distinct());
 
+            navigation.SelectReport(PurchaseAnalyticsReportType.SupplierPriceHistory);
+
+            Assert.Equal(new object[] { PurchaseAnalyticsReportType.SupplierPriceHistory }, Highlighted(navigation));
+            Assert.All(dashboardCards, c => Assert.True(c.IsDisposed));
             Assert.Equal("Supplier Price History", Get<Label>(analytics, "lblTitle").Text);
             Assert.Equal(3, Get<DataGridView>(analytics, "dgvReport").Rows.Count);
             string cards = string.Join("|", AllText(Get<Control>(analytics, "summaryPanel")));
@@ -311,6 +338,12 @@ namespace DalriZo.Tests
             Assert.Equal((1500.0, "Cartons", "Packaging"), ((double)row.Amount, (string)row.Description, (string)row.Category));
             Assert.Equal("Packaging", StockPurchaseCategoryService.GetActiveCategories().Single().Name);
         }
+
+        /// <summary>The report types of the navigation's highlighted entries.</summary>
+        private static IEnumerable<object> Highlighted(Control navigation) =>
+            Get<System.Collections.IList>(navigation, "_items").Cast<Control>()
+                .Where(i => (bool)i.GetType().GetProperty("IsSelected")!.GetValue(i)!)
+                .Select(i => i.GetType().GetProperty("ReportType")!.GetValue(i)!);
 
         private static IEnumerable<string> AllText(Control control) =>
             control.Controls.Cast<Control>().SelectMany(c => AllText(c).Prepend(c.Text));
