@@ -175,8 +175,8 @@ namespace DalriZo.Forms
                 }
 
                 // Example: 0712345678 becomes 254712345678, 712345678 becomes 254712345678, and
-                // 254712345678 is left as it is.
-                string mobile = _customer.Phone.Trim();
+                // 254712345678 (or +254712345678) is left as it is.
+                string mobile = _customer.Phone.Trim().TrimStart('+');
                 // Normalize phone number: ensures the Kenyan country code prefix 254
                 if (mobile.StartsWith("0"))
                 {

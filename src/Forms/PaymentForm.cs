@@ -28,6 +28,11 @@ namespace DalriZo.Forms
         /// the timer's Interval.
         /// </summary>
         private int _stkElapsedSeconds;
+        /// <summary>
+        /// What the mobile-money box holds once the pending push is paid: its value when the push
+        /// was sent plus the amount pushed.
+        /// </summary>
+        private decimal _stkMpesaAmount;
 
         public enum CheckoutResult
         {
@@ -71,6 +76,8 @@ namespace DalriZo.Forms
             // seconds.
             _stkTimer.Interval = 3000; // poll every 3 seconds
             _stkTimer.Tick += StkTimer_Tick;
+            // A closed dialog stops polling.
+            FormClosed += (s, e) => _stkTimer.Dispose();
         }
 
         private async void btnStkPush_Click(object sender, EventArgs e)
@@ -89,7 +96,7 @@ namespace DalriZo.Forms
                     return;
                 }
                 
-                string phone = txtPhone.Text.Trim();
+                string phone = txtPhone.Text.Trim().TrimStart('+');
                 if (string.IsNullOrWhiteSpace(phone))
                 {
                     MessageBox.Show("Enter phone number.");
@@ -106,7 +113,7 @@ namespace DalriZo.Forms
                 else if (!phone.StartsWith("254"))
                 {
                     // A number with no leading 0 or 254 gets 254 in front; a number that already
-                    // starts with 254 is kept as typed, and no other format is checked.
+                    // starts with 254 (or +254) is kept, and no other format is checked.
                     phone = "254" + phone;
                 }
                 
@@ -138,6 +145,7 @@ namespace DalriZo.Forms
                 if (!string.IsNullOrEmpty(checkoutId))
                 {
                     _checkoutRequestId = checkoutId;
+                    _stkMpesaAmount = mpesa + balance;
                     _stkElapsedSeconds = 0;
                     // Stopping before starting resets the interval, so a new push gets a full
                     // first 3 seconds and the counter restarts from zero.
@@ -163,8 +171,8 @@ namespace DalriZo.Forms
 
         private void txtAmount_TextChanged(object sender, EventArgs e)
         {
-            UpdateBalance();
             lblStatus.Text = ""; // Clear status on typing
+            UpdateBalance();
         }
 
         private void UpdateBalance()
@@ -217,10 +225,10 @@ namespace DalriZo.Forms
                     _checkoutRequestId = null;
 
                     // Auto-fill correct amount to M-Pesa
-                    decimal.TryParse(txtCash.Text, out decimal cash);
-                    // Sets the mobile-money amount to whatever the cash leaves, not to the amount
-                    // pushed; for example, total 1000 and cash 400 give 600 and a zero balance.
-                    decimal mpesaAmount = _total - cash;
+                    // Sets the mobile-money amount to what it held plus the amount pushed, whatever
+                    // the cash box holds now; for example, total 1000 and cash 400 push 600, and
+                    // 600 is filled in even if the cash was edited meanwhile.
+                    decimal mpesaAmount = _stkMpesaAmount;
                     txtMpesa.Text = mpesaAmount.ToString();
                     UpdateBalance();
                     

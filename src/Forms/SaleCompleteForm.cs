@@ -128,10 +128,11 @@ namespace DalriZo.Forms
                     return;
                 }
 
-                string phone = _customer.Phone.Trim();
+                string phone = _customer.Phone.Trim().TrimStart('+');
 
                 // "0712345678" drops the leading zero and becomes "254712345678". "712345678" gets
-                // the prefix added, and "254712345678" passes through unchanged.
+                // the prefix added, and "254712345678" (or "+254712345678") passes through
+                // unchanged.
                 if (phone.StartsWith("0"))
                 {
                     phone = "254" + phone.Substring(1);

@@ -3,7 +3,7 @@
  * after a test succeeds. The test handler sends the inputs as form fields, either as a POST body
  * or as a GET query string, and treats the reply as success only when it contains a JSON success
  * status. The shared _testSuccessful flag links the two buttons: a passing test sets it, a failing
- * one clears it, and save refuses to run until it is set.
+ * one or an edit of a setting clears it, and save refuses to run until it is set.
  */
 using System.Net.Http;
 using DalriZo.Forms;
@@ -14,7 +14,8 @@ namespace DalriZo.Forms
     public partial class SmsSettingsForm : Form
     {
         /// <summary>
-        /// Written only by btnTest_Click; btnSave_Click reads it as the gate for saving.
+        /// Written by btnTest_Click and cleared by an edit of a setting; btnSave_Click reads it as
+        /// the gate for saving.
         /// </summary>
         private bool _testSuccessful = false;
 
@@ -28,6 +29,12 @@ namespace DalriZo.Forms
             // than exactly POST.
             cmbMethod.SelectedIndex = 0;
             txtPassword.UseSystemPasswordChar = true;
+
+            // Settings edited after a test are untested again.
+            foreach (Control setting in new Control[] { txtApiUrl, cmbMethod, txtUserId, txtPassword, txtSenderId })
+            {
+                setting.TextChanged += (s, e) => _testSuccessful = false;
+            }
         }
 
         private async void btnTest_Click(object sender, EventArgs e)
@@ -44,11 +51,11 @@ namespace DalriZo.Forms
                 string userId = txtUserId.Text.Trim();
                 string password = txtPassword.Text.Trim();
                 string senderId = txtSenderId.Text.Trim();
-                string phone = txtTestPhone.Text.Trim();
+                string phone = txtTestPhone.Text.Trim().TrimStart('+');
 
                 // Adds the 254 prefix: 0712345678 becomes 254712345678, 712345678 becomes
-                // 254712345678, and a number already starting with 254 or an empty one is left
-                // unchanged.
+                // 254712345678, and a number already starting with 254 (or +254) or an empty one
+                // is left unchanged.
                 if (phone.StartsWith("0"))
                 {
                     phone = "254" + phone.Substring(1);

@@ -302,27 +302,39 @@ namespace DalriZo.Forms
                     payment.CashAmount,
                     payment.MpesaAmount);
 
-                // A customer is resolved only when the invoice has a CustomerId, and the lookup
-                // uses the invoice's name and phone, not the id. Otherwise null is passed on.
-                var customer = sale.CustomerId.HasValue
-                    ? CustomerService.SaveOrGetCustomer(sale.CustomerName, sale.CustomerPhone)
-                    : null;
+                // The conversion has gone through: the grid is reloaded after the completion
+                // dialog closes, or after a failure of the lookup or the dialog is reported.
+                try
+                {
+                    // A customer is resolved only when the invoice has a CustomerId, and the
+                    // lookup uses the invoice's name and phone, not the id. Otherwise null is
+                    // passed on.
+                    var customer = sale.CustomerId.HasValue
+                        ? CustomerService.SaveOrGetCustomer(sale.CustomerName, sale.CustomerPhone)
+                        : null;
 
-                using var completeForm = new CheckoutCompleteForm(
-                    newSaleId,
-                    payment,
-                    _currentUser.Username,
-                    customer);
+                    using var completeForm = new CheckoutCompleteForm(
+                        newSaleId,
+                        payment,
+                        _currentUser.Username,
+                        customer);
 
-                completeForm.ShowDialog(this);
+                    completeForm.ShowDialog(this);
+                }
+                catch (Exception ex)
+                {
+                    CustomMessageBox.ShowBox(
+                        "Invoice Paid",
+                        $"The invoice was converted to paid sale #{newSaleId}.\n\n" + ex.Message,
+                        CustomMessageType.Warning);
+                }
 
-                // The grid is reloaded only after the completion dialog closes.
                 LoadData();
             }
             catch (Exception ex)
             {
-                // This reports failures from the lookup, the dialogs or the conversion. The grid
-                // is not reloaded on this path.
+                // This reports failures from the checks and the conversion. The grid is not
+                // reloaded on this path.
                 CustomMessageBox.ShowBox(
                     "Payment Conversion Failed",
                     "The unpaid invoice could not be converted to a paid sale.\n\n" + ex.Message,

@@ -185,16 +185,20 @@ namespace DalriZo.Services
                 e.Graphics.DrawString("Served by: " + cashierName, font, Brushes.Black, x, y);
                 y += 15;
 
-                // Each customer line moves y down 16 before it is drawn, and a blank name or phone
-                // leaves no line.
+                // Each customer line is drawn at y, which then moves down 16 past it, and a blank
+                // name or phone leaves no line.
                 if (customer != null)
                 {
                     if (!string.IsNullOrWhiteSpace(customer.Name))
-                        e.Graphics.DrawString("Customer: " + customer.Name, font, Brushes.Black, x, y += 16);
+                    {
+                        e.Graphics.DrawString("Customer: " + customer.Name, font, Brushes.Black, x, y);
+                        y += 16;
+                    }
 
                     if (!string.IsNullOrWhiteSpace(customer.Phone))
                     {
-                        e.Graphics.DrawString("Phone: " + customer.Phone, font, Brushes.Black, x, y += 16);
+                        e.Graphics.DrawString("Phone: " + customer.Phone, font, Brushes.Black, x, y);
+                        y += 16;
                         // An extra 8 units of space follows only when a phone line was drawn.
                         y += 8f;
                     }
@@ -250,7 +254,7 @@ namespace DalriZo.Services
                 DrawLine(e, font, ref y);
 
                 e.Graphics.DrawString(
-                    $"TOTAL PAID: KES {unpaidSale.Total:0.00}",
+                    $"TOTAL: KES {unpaidSale.Total:0.00}",
                     bold, Brushes.Black, x, y);
                 y += 18;
 
@@ -345,11 +349,15 @@ namespace DalriZo.Services
                 if (customer != null)
                 {
                     if (!string.IsNullOrWhiteSpace(customer.Name))
-                        e.Graphics.DrawString("Customer: " + customer.Name, font, Brushes.Black, x, y += 16);
+                    {
+                        e.Graphics.DrawString("Customer: " + customer.Name, font, Brushes.Black, x, y);
+                        y += 16;
+                    }
 
                     if (!string.IsNullOrWhiteSpace(customer.Phone))
                     {
-                        e.Graphics.DrawString("Phone: " + customer.Phone, font, Brushes.Black, x, y += 16);
+                        e.Graphics.DrawString("Phone: " + customer.Phone, font, Brushes.Black, x, y);
+                        y += 16;
                         y += 8f;
                     }
                 }
@@ -399,7 +407,7 @@ namespace DalriZo.Services
                 // Shows the order's grand total, then this payment, the running total paid, and
                 // what is still owed.
                 e.Graphics.DrawString(
-                    $"ORDER TOTAL PAID: KES {grandTotal:0.00}",
+                    $"ORDER TOTAL: KES {grandTotal:0.00}",
                     font,
                     Brushes.Black,
                     x,
@@ -493,11 +501,15 @@ namespace DalriZo.Services
                 if (customer != null)
                 {
                     if (!string.IsNullOrWhiteSpace(customer.Name))
-                        e.Graphics.DrawString("Customer: " + customer.Name, font, Brushes.Black, x, y += 16);
+                    {
+                        e.Graphics.DrawString("Customer: " + customer.Name, font, Brushes.Black, x, y);
+                        y += 16;
+                    }
 
                     if (!string.IsNullOrWhiteSpace(customer.Phone))
                     {
-                        e.Graphics.DrawString("Phone: " + customer.Phone, font, Brushes.Black, x, y += 16);
+                        e.Graphics.DrawString("Phone: " + customer.Phone, font, Brushes.Black, x, y);
+                        y += 16;
                         y += 8f;
                     }
                 }
@@ -567,7 +579,8 @@ namespace DalriZo.Services
         /// </summary>
         private static string? FindThermalPrinter()
         {
-            string[] keywords = { "POS", "THERMAL", "EPSON", "XP", "XPRINTER", "RECEIPT", "GENERIC" };
+            // "XP-" (as in XP-58) rather than "XP", which the XPS document writer's name holds.
+            string[] keywords = { "POS", "THERMAL", "EPSON", "XP-", "XPRINTER", "RECEIPT", "GENERIC" };
 
             return PrinterSettings.InstalledPrinters
                 .Cast<string>()

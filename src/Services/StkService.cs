@@ -258,11 +258,12 @@ namespace DalriZo.Services
                 if (code == "0")
                     return "SUCCESS";
 
+                // 1032 = cancelled by the customer, 1037 = the customer's phone did not answer
                 if (code == "1032")
-                    return "PENDING";
+                    return "FAILED";
 
                 if (code == "1037")
-                    return "PENDING";
+                    return "FAILED";
 
                 return "PENDING";
             }

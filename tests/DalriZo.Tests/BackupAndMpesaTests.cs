@@ -1,6 +1,7 @@
 /*
  * Backups copy the database and a restore brings the older copy back (a cancelled choice is not a
- * restore); an STK push reads SUCCESS only once the handset at the M-Pesa stand-in confirms it.
+ * restore); an STK push reads SUCCESS only once the handset at the M-Pesa stand-in confirms it,
+ * and FAILED once the handset cancels it.
  */
 using Dapper;
 using DalriZo.Data;
@@ -68,7 +69,7 @@ namespace DalriZo.Tests
         }
 
         [Fact]
-        public async Task Confirmed_push_reads_success_and_cancelled_push_does_not()
+        public async Task Confirmed_push_reads_success_and_cancelled_push_reads_failed()
         {
             string? paid = await StkService.SendStkPush("254700000001", 150m, _settings);
             string? cancelled = await StkService.SendStkPush("254700000002", 80m, _settings);
@@ -78,7 +79,7 @@ namespace DalriZo.Tests
             _gateway.Post($"/handset/cancel?id={cancelled}");
 
             Assert.Equal("SUCCESS", await StkService.CheckStkStatus(paid!, _settings));
-            Assert.NotEqual("SUCCESS", await StkService.CheckStkStatus(cancelled!, _settings));
+            Assert.Equal("FAILED", await StkService.CheckStkStatus(cancelled!, _settings));
         }
 
         [Fact]

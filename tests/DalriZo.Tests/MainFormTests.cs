@@ -3,7 +3,9 @@
  * the licence, and driven through its own handlers and keys while a timer answers the dialogs it opens.
  * The dialogs themselves are tested in TillTests; these check MainForm's wiring of them.
  */
+using System.Globalization;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using DalriZo.Forms;
 using DalriZo.Models;
 using DalriZo.Services;
@@ -51,23 +53,16 @@ namespace DalriZo.Tests
             Click(main, "UpdateTotal");
         }
 
-        /// <summary>Calls an async handler and runs its continuations here until it has finished.</summary>
-        private static List<string> ClickAsync(Form form, string handler) =>
-            Answer(() => TestThreadContext.Use(context =>
-            {
-                Click(form, handler);
-                context.RunUntil(() => !context.Running);
-            }));
-
-        /// <summary>Waits for a PDF printed by the cups-pdf queue since the given time that contains marker.</summary>
-        private static string PrintedPdf(DateTime since, string marker)
+        /// <summary>Waits for a PDF printed by the cups-pdf queue since the given time that contains marker;
+        /// returns its text as pdftotext gives it with the option (its words' boxes with -bbox).</summary>
+        private static string PrintedPdf(DateTime since, string marker, string option = "-layout")
         {
             string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             for (var end = DateTime.Now.AddSeconds(30); DateTime.Now < end; Thread.Sleep(200))
             {
                 foreach (var pdf in Directory.Exists(folder) ? Directory.GetFiles(folder, "*.pdf") : new string[0])
                 {
-                    string text = File.GetLastWriteTime(pdf) >= since ? StandIn.Run("pdftotext", $"-layout \"{pdf}\" -") : "";
+                    string text = File.GetLastWriteTime(pdf) >= since ? StandIn.Run("pdftotext", $"{option} \"{pdf}\" -") : "";
                     if (text.Contains(marker))
                         return text;
                 }
@@ -164,11 +159,19 @@ namespace DalriZo.Tests
             Assert.Equal(("Customer: None", "KES 0.00", "TOTAL: KES 0.00"), (Text(main, "lblCustomer"), Text(main, "lblDiscountValue"), Text(main, "lblTotal")));
         }
 
-        [Fact]
-        public void A_cash_sale_with_change_is_recorded_with_its_discount_prints_its_receipt_and_resets_the_cart()
+        /// <summary>Starts the receipt printer's stand-in unless its queue is there.</summary>
+        private static void Printer()
         {
             if (StandIn.Run("lpstat", "-p POS-Thermal") == "")
                 StandIn.Run("sh", $"\"{StandIn.Stub("receipt_printer.sh")}\"");
+        }
+
+        [Fact]
+        public void A_cash_sale_with_change_is_recorded_with_its_discount_prints_its_receipt_on_the_thermal_printer_and_resets_the_cart()
+        {
+            Printer();
+            // A document writer listed ahead of the thermal printer, as on a standard Windows machine.
+            StandIn.Run("lpadmin", "-p Microsoft_XPS_Document_Writer -v file:/dev/null");
             using var main = Open();
             Scan(main, "1001");
             Scan(main, "1001");
@@ -193,6 +196,8 @@ namespace DalriZo.Tests
                     Click(f, "btnClose_Click");
                 }
             });
+
+            StandIn.Run("lpadmin", "-x Microsoft_XPS_Document_Writer");
 
             var sale = SalesService.GetSalesByRange(DateTime.Today, DateTime.Today).Single();
             Assert.Equal((150m, 50m, 150m, "Paid", 50m), (sale.Total, sale.Discount, sale.CashAmount, sale.Status, change));
@@ -244,10 +249,12 @@ namespace DalriZo.Tests
         }
 
         [Fact]
-        public void A_credit_sale_records_an_unpaid_invoice_for_the_chosen_customer_and_deducts_stock()
+        public void A_credit_sale_records_an_unpaid_invoice_for_the_chosen_customer_deducts_stock_and_prints_what_is_owed()
         {
+            Printer();
             using var main = Open();
             Scan(main, "1001");
+            var since = DateTime.Now.AddSeconds(-1);
 
             Click(main, "btnPayment_Click", f =>
             {
@@ -259,13 +266,22 @@ namespace DalriZo.Tests
                     Click(f, "btnConfirm_Click");
                 }
                 else
+                {
+                    Click(f, "btnPrintReceipt_Click");
                     Click(f, "btnClose_Click");
+                }
             });
 
             var invoice = UnpaidSalesService.GetUnpaidSaleById(1)!;
             Assert.Equal(("Achieng", 100m, false), (invoice.CustomerName, invoice.Total, invoice.IsPaid));
             Assert.Equal(9, SalesService.GetProductByBarcode("1001")!.Stock);
             Assert.Empty(Cart(main));
+            var receipt = PrintedPdf(since, "UNPAID CREDIT SALE").Split('\n').Select(l => l.Trim()).ToList();
+            Assert.Equal(new[] { "TOTAL: KES 100.00", "AMOUNT PAID: KES 0.00", "BALANCE DUE: KES 100.00" }, receipt.Where(l => l.Contains(" KES ") && !l.Contains("SUBTOTAL")));
+            // The separator below the customer's phone starts under the phone's line.
+            var words = Regex.Matches(PrintedPdf(since, "UNPAID", "-bbox"), "yMin=\"([\\d.]+)\" xMax=\"[\\d.]+\" yMax=\"([\\d.]+)\">([^<]*)<").Cast<Match>().ToList();
+            int phone = words.FindIndex(w => w.Groups[3].Value == "254744000333");
+            Assert.True(double.Parse(words[phone + 1].Groups[1].Value, CultureInfo.InvariantCulture) >= double.Parse(words[phone].Groups[2].Value, CultureInfo.InvariantCulture));
         }
 
         [Fact]

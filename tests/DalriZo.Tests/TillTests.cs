@@ -220,6 +220,30 @@ namespace DalriZo.Tests
         }
 
         [Fact]
+        public void The_payment_dialog_records_the_amount_pushed_once_the_push_is_paid()
+        {
+            using var gateway = new StandIn("mpesa_gateway.py", "--key k1 --secret s1 --shortcode 174379 --passkey pk1");
+            ServerSettings.MpesaBaseUrl = gateway.Url;
+            StkSettingsService.SaveSettings(new StkSettings { ConsumerKey = "k1", ConsumerSecret = "s1", ShortCode = "174379", PassKey = "pk1", StoreNumber = "174379", IsEnabled = true });
+            using var form = new PaymentForm(1000m);
+            Type(form, "txtCash", "400");
+            Type(form, "txtPhone", "0722000111");
+
+            TestThreadContext.Use(context =>
+            {
+                Invoke(form, "btnStkPush_Click");
+                context.RunUntil(() => Get<string?>(form, "_checkoutRequestId") != null);
+                // The cashier edits the cash while the customer approves the push of 600.
+                Type(form, "txtCash", "300");
+                gateway.Post($"/handset/confirm?id={Get<string>(form, "_checkoutRequestId")}");
+                Invoke(form, "StkTimer_Tick");
+                context.RunUntil(() => Get<string?>(form, "_checkoutRequestId") == null);
+            });
+
+            Assert.Equal("600", Text(form, "txtMpesa"));
+        }
+
+        [Fact]
         public void A_partial_sale_leaves_a_balance_that_My_Sales_then_takes()
         {
             var admin = TestData.User();
@@ -316,6 +340,29 @@ namespace DalriZo.Tests
 
             Assert.Equal(450m, ExpenseService.GetTotalExpenses(DateTime.Today, DateTime.Today));
             Assert.Equal("Transport", ExpenseCategoryService.GetActiveCategories().Single().Name);
+        }
+
+        [Fact]
+        public void Sms_settings_are_saved_only_as_last_tested_and_SMS_reach_a_phone_written_with_a_plus()
+        {
+            using var gateway = new StandIn("sms_gateway.py");
+            using var form = new SmsSettingsForm();
+            foreach (var (field, text) in new[] { ("txtApiUrl", gateway.Url + "/send"), ("txtUserId", "shop"), ("txtPassword", "pw"), ("txtSenderId", "DUKA"), ("txtTestPhone", "+254733000222"), ("txtTestMessage", "Test") })
+                Type(form, field, text);
+            Assert.Equal(new[] { "Test SMS Sent" }, Titles(ClickAsync(form, "btnTest_Click")));
+
+            Type(form, "txtApiUrl", gateway.Url + "/sms");
+            Assert.Equal(new[] { "SMS Test Required" }, Titles(Click(form, "btnSave_Click")));
+            ClickAsync(form, "btnTest_Click");
+            Click(form, "btnSave_Click");
+            Assert.Equal(gateway.Url + "/sms", SmsSettingsService.GetSettings().ApiUrl);
+
+            var customer = new Customer { Name = "Otieno", Phone = "+254733000222" };
+            using var complete = new SaleCompleteForm(7, new List<SaleItem>(), 100m, 0m, 100m, "admin", customer);
+            ClickAsync(complete, "btnSendSms_Click", f => f.Close());
+            string outbox = File.ReadAllText(Path.Combine(gateway.DataDir, "outbox.jsonl"));
+            Assert.Contains("\"mobile\": \"254733000222\", \"msg\": \"Test\"", outbox);
+            Assert.Contains("\"mobile\": \"254733000222\", \"msg\": \"Thank you", outbox);
         }
 
         [Fact]
