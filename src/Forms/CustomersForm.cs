@@ -57,13 +57,11 @@ namespace DalriZo.Forms
             // afterwards.
             CustomerService.NormalizeStoredPhoneNumbers();
             _allCustomers = CustomerService.GetAllCustomers();
-            // Mono throws when a swap leaves the grid's current row past the new list's end, so
-            // every swap of the list (here and in the search) first moves to the first row.
-            _bindingSource.Position = 0;
-            _bindingSource.DataSource = _allCustomers;
-            dgvCustomers.DataSource = _bindingSource;
-            // The search still in the box is applied to the new list.
+            // The search still in the box picks the rows of the new list (all of them when it is
+            // empty). Mono throws when a swap leaves the grid's current row past the new list's
+            // end, so every swap of the list, made there, first moves to the first row.
             TxtSearch_TextChanged(txtSearch, EventArgs.Empty);
+            dgvCustomers.DataSource = _bindingSource;
 
             // Grid columns are generated from the bound objects' properties, and each header is
             // renamed only if that column exists, so a missing one is skipped instead of throwing.

@@ -29,7 +29,7 @@ namespace DalriZo.Tests
                 // The cards of the module left behind are released.
                 Assert.All(previous, c => Assert.True(c.IsDisposed));
                 previous = Get<FlowLayoutPanel>(console, "flpWorkspace").Controls.Cast<Control>().ToList();
-                foreach (var card in Get<FlowLayoutPanel>(console, "flpWorkspace").Controls.Cast<Control>().ToList())
+                foreach (var card in previous)
                 {
                     string title = card.Controls[2].Text;
                     if (title is "Restart Application" or "Logout")

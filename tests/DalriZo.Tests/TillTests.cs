@@ -17,6 +17,15 @@ namespace DalriZo.Tests
     {
         private static Sale SaleRow(int id) => SalesService.GetSaleById(id)!;
 
+        /// <summary>Starts the M-Pesa stand-in and saves STK settings that it accepts, as a set-up shop has them.</summary>
+        private static StandIn Mpesa()
+        {
+            var gateway = new StandIn("mpesa_gateway.py", "--key k1 --secret s1 --shortcode 174379 --passkey pk1");
+            ServerSettings.MpesaBaseUrl = gateway.Url;
+            StkSettingsService.SaveSettings(new StkSettings { ConsumerKey = "k1", ConsumerSecret = "s1", ShortCode = "174379", PassKey = "pk1", StoreNumber = "174379", IsEnabled = true });
+            return gateway;
+        }
+
         [Fact]
         public void Welcome_proceed_lets_the_start_go_on()
         {
@@ -196,9 +205,7 @@ namespace DalriZo.Tests
         [Fact]
         public void An_M_Pesa_sale_through_the_stand_in_records_the_pushed_payment()
         {
-            using var gateway = new StandIn("mpesa_gateway.py", "--key k1 --secret s1 --shortcode 174379 --passkey pk1");
-            ServerSettings.MpesaBaseUrl = gateway.Url;
-            StkSettingsService.SaveSettings(new StkSettings { ConsumerKey = "k1", ConsumerSecret = "s1", ShortCode = "174379", PassKey = "pk1", StoreNumber = "174379", IsEnabled = true });
+            using var gateway = Mpesa();
             var admin = TestData.User();
             var product = TestData.Product(admin, price: 365m);
             var customer = CustomerService.SaveOrGetCustomer("Kamau", "0722000111");
@@ -222,9 +229,7 @@ namespace DalriZo.Tests
         [Fact]
         public void The_payment_dialog_records_the_amount_pushed_once_the_push_is_paid()
         {
-            using var gateway = new StandIn("mpesa_gateway.py", "--key k1 --secret s1 --shortcode 174379 --passkey pk1");
-            ServerSettings.MpesaBaseUrl = gateway.Url;
-            StkSettingsService.SaveSettings(new StkSettings { ConsumerKey = "k1", ConsumerSecret = "s1", ShortCode = "174379", PassKey = "pk1", StoreNumber = "174379", IsEnabled = true });
+            using var gateway = Mpesa();
             using var form = new PaymentForm(1000m);
             Type(form, "txtCash", "400");
             Type(form, "txtPhone", "0722000111");
