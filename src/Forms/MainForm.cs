@@ -912,7 +912,7 @@ namespace DalriZo.Forms
         {
             string lastSeenVersion = SettingsService.Get("LastSeenVersion");
 
-            if (string.Equals(lastSeenVersion, "15.6.0", StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(lastSeenVersion, ApplicationInfo.Version, StringComparison.OrdinalIgnoreCase))
             {
                 return;
             }
@@ -920,7 +920,7 @@ namespace DalriZo.Forms
             using var form = new WhatsNewForm();
             form.ShowDialog(this);
 
-            SettingsService.Set("LastSeenVersion", "15.6.0");
+            SettingsService.Set("LastSeenVersion", ApplicationInfo.Version);
         }
         private void btnManagementPreview_Click(object? sender, EventArgs e)
         {
