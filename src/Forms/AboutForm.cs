@@ -4,6 +4,7 @@
  */
 using DalriZo.Common;
 using DalriZo.Services;
+using DalriZo.UI;
 
 namespace DalriZo.Forms
 {
@@ -49,7 +50,7 @@ namespace DalriZo.Forms
             {
                 Location = new Point(DialogLayout.Left, 246),
                 Size = new Size(452, 52),
-                ForeColor = Color.FromArgb(13, 71, 161)
+                ForeColor = UiTheme.PrimaryDark
             };
             Controls.Add(lblDetails);
             Controls.Add(lblLicense);
