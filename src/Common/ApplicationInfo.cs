@@ -32,13 +32,13 @@ namespace DalriZo.Common
         public const string SupportPhone = "0700000000";
         public const string Copyright = "© 2026 Dravenia Company";
 
-        /// <summary>Full display name shown in title bars, reports, and PDFs.</summary>
+        /// <summary>Full display name shown in title bars and dialogs.</summary>
         public static string ProductName => $"{Name} {Edition}";
 
-        /// <summary>Version string shown in reports.</summary>
+        /// <summary>Version string shown in the About and welcome dialogs.</summary>
         public static string VersionDisplay => $"Version {Version}";
 
-        /// <summary>Title used in the main window and About dialog.</summary>
+        /// <summary>Title used in the About dialog.</summary>
         public static string AboutTitle => $"About {Name}";
 
         /// <summary>Full title shown in the main window caption bar.</summary>
