@@ -2,10 +2,10 @@
  * Runs the cashier's checkout window. Products are found either by scanning a barcode or by typing
  * a name against a cached product list. Each one is checked against fresh stock and then placed in
  * an in-memory cart shown in a grid. The cart, the attached customer and the cart discount are the
- * shared state; every change to them goes through RefreshCart, which rebinds the grid and calls
- * UpdateTotal to redraw the totals. Checkout sends the cart into either a credit flow or a payment
- * dialog, records the sale through a service, and only then clears all three. Two timers run
- * backup and installation tracking in the background.
+ * shared state; RefreshCart rebinds the grid and the customer label from them and calls
+ * UpdateTotal to redraw the totals, and a discount change calls UpdateTotal alone. Checkout sends
+ * the cart into either a credit flow or a payment dialog, records the sale through a service, and
+ * only then clears all three. Two timers run backup and installation tracking in the background.
  */
 using DalriZo.Models;
 using DalriZo.Services;
