@@ -38,7 +38,7 @@ class Handler(BaseHTTPRequestHandler):
         url = urlparse(self.path)
         if url.path != "/oauth/v1/generate" or parse_qs(url.query).get("grant_type") != ["client_credentials"]:
             return self.error(404, "Resource not found")
-        expected = base64.b64encode(f"{a.key}:{a.secret}".encode()).decode()
+        expected = base64.b64encode(f"{args.key}:{args.secret}".encode()).decode()
         if self.headers.get("Authorization") != "Basic " + expected:
             return self.error(400, "Invalid Authentication passed")
         token = secrets.token_urlsafe(24)
@@ -63,8 +63,8 @@ class Handler(BaseHTTPRequestHandler):
             body = json.loads(self.rfile.read(int(self.headers.get("Content-Length", 0))) or b"{}")
         except ValueError:
             return self.error(400, "Bad Request - Invalid JSON")
-        password = base64.b64encode(f"{a.shortcode}{a.passkey}{body.get('Timestamp')}".encode()).decode()
-        if str(body.get("BusinessShortCode")) != a.shortcode or body.get("Password") != password:
+        password = base64.b64encode(f"{args.shortcode}{args.passkey}{body.get('Timestamp')}".encode()).decode()
+        if str(body.get("BusinessShortCode")) != args.shortcode or body.get("Password") != password:
             return self.error(400, "Bad Request - Invalid BusinessShortCode or Password")
         if url.path == "/mpesa/stkpush/v1/processrequest":
             missing = [f for f in PUSH_FIELDS if body.get(f) in (None, "")]
@@ -72,7 +72,7 @@ class Handler(BaseHTTPRequestHandler):
                 return self.error(400, "Bad Request - Invalid " + missing[0])
             push = {"id": "ws_CO_" + secrets.token_hex(10), "merchant": secrets.token_hex(6), "state": "pending"}
             pushes[push["id"]] = push
-            with open(os.path.join(a.data, "pushes.jsonl"), "a") as f:
+            with open(os.path.join(args.data, "pushes.jsonl"), "a") as f:
                 f.write(json.dumps(dict(body, CheckoutRequestID=push["id"], Password="***")) + "\n")
             return self.reply(200, {"MerchantRequestID": push["merchant"], "CheckoutRequestID": push["id"],
                                     "ResponseCode": "0", "ResponseDescription": "Success. Request accepted for processing",
@@ -94,6 +94,6 @@ if __name__ == "__main__":
         p.add_argument("--" + name, required=True)
     p.add_argument("--port", type=int, default=8703)
     p.add_argument("--data", default=os.path.join(os.path.dirname(os.path.abspath(__file__)), "data"))
-    a = p.parse_args()
-    os.makedirs(a.data, exist_ok=True)
-    ThreadingHTTPServer(("127.0.0.1", a.port), Handler).serve_forever()
+    args = p.parse_args()
+    os.makedirs(args.data, exist_ok=True)
+    ThreadingHTTPServer(("127.0.0.1", args.port), Handler).serve_forever()
