@@ -228,8 +228,7 @@ namespace DalriZo.Forms
                     // Sets the mobile-money amount to what it held plus the amount pushed, whatever
                     // the cash box holds now; for example, total 1000 and cash 400 push 600, and
                     // 600 is filled in even if the cash was edited meanwhile.
-                    decimal mpesaAmount = _stkMpesaAmount;
-                    txtMpesa.Text = mpesaAmount.ToString();
+                    txtMpesa.Text = _stkMpesaAmount.ToString();
                     UpdateBalance();
                     
                     lblStatus.Text = "Payment received via M-Pesa.";
