@@ -3,6 +3,8 @@
  * dialog form in this file is shared with CustomQuestionBox. ShowDialog runs its own message loop,
  * so both boxes also work before Application.Run and after a fatal error.
  */
+using DalriZo.UI;
+
 namespace DalriZo.Forms
 {
     public static class CustomMessageBox
@@ -16,8 +18,8 @@ namespace DalriZo.Forms
             {
                 CustomMessageType.Warning => (Color.FromArgb(239, 108, 0), "!"),
                 CustomMessageType.Error => (Color.FromArgb(198, 40, 40), "✖"),
-                CustomMessageType.Success => (Color.FromArgb(46, 125, 50), "✔"),
-                _ => (Color.FromArgb(25, 118, 210), "i")
+                CustomMessageType.Success => (UiTheme.Secondary, "✔"),
+                _ => (UiTheme.Primary, "i")
             };
 
             using var dialog = new CustomDialogForm(title, message, accentColor, glyph, false);

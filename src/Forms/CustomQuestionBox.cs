@@ -1,6 +1,8 @@
 /*
  * Asks a Yes/No question in a modal dialog, using the dialog form of CustomMessageBox.
  */
+using DalriZo.UI;
+
 namespace DalriZo.Forms
 {
     public static class CustomQuestionBox
@@ -11,7 +13,7 @@ namespace DalriZo.Forms
         /// </summary>
         public static DialogResult ShowBox(string title, string message)
         {
-            using var dialog = new CustomDialogForm(title, message, Color.FromArgb(25, 118, 210), "?", true);
+            using var dialog = new CustomDialogForm(title, message, UiTheme.Primary, "?", true);
             return dialog.ShowDialog() == DialogResult.Yes ? DialogResult.Yes : DialogResult.No;
         }
     }
