@@ -179,10 +179,11 @@ namespace DalriZo.Services
         }
         /// <summary>
         /// Checks the result of a push started by SendStkPush, using the same password scheme with
-        /// a fresh timestamp. FAILED comes only from a missing token, a non-success HTTP status or
-        /// a reply without ResultCode. ResultCode 0 gives SUCCESS, and every other code gives
-        /// PENDING, as does any exception. A caller that polls until the status leaves PENDING
-        /// therefore keeps polling after a network error or an unknown code.
+        /// a fresh timestamp. FAILED comes from a missing token, a non-success HTTP status, a reply
+        /// without ResultCode, or ResultCode 1032 (cancelled by the customer) or 1037 (not
+        /// answered). ResultCode 0 gives SUCCESS, and every other code gives PENDING, as does any
+        /// exception. A caller that polls until the status leaves PENDING therefore keeps polling
+        /// after a network error or an unknown code.
         /// </summary>
         public static async Task<string> CheckStkStatus(
     string checkoutRequestId,
