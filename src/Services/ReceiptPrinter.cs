@@ -601,7 +601,7 @@ namespace DalriZo.Services
             // The scale is capped at 1, so a logo is only ever shrunk to fit 65% of the page
             // width, never enlarged. For example, a 200-wide page gives a 130 limit, so a 260-wide
             // logo scales by 0.5 to 130 wide, drawn at x = (200 - 130) / 2 = 35.
-            float scale = (float)Math.Min(1f, maxWidth / logo.Width);
+            float scale = Math.Min(1f, maxWidth / logo.Width);
 
             float drawWidth = logo.Width * scale;
             float drawHeight = logo.Height * scale;
