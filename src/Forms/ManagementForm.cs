@@ -405,7 +405,7 @@ namespace DalriZo.Forms
             flpWorkspace.Controls.Clear();
             flpWorkspace.Controls.Add(
                 CreateLauncherCard(
-                    Color.FromArgb(25,118,210),
+                    UiTheme.Primary,
                     null,
                     "Dashboard",
                     "Open the business dashboard to monitor KPIs, sales performance and operational insights.",
@@ -424,7 +424,7 @@ namespace DalriZo.Forms
             flpWorkspace.Controls.Clear();
             flpWorkspace.Controls.Add(
                 CreateLauncherCard(
-                    Color.FromArgb(46,125,50),
+                    UiTheme.Secondary,
                     null,
                     "Products",
                     "Create, edit, delete and import products and categories.",
@@ -477,7 +477,7 @@ namespace DalriZo.Forms
                     DemoFeature.SupplierPurchasing));
             flpWorkspace.Controls.Add(
                 CreateLauncherCard(
-                    Color.FromArgb(25,118,210),
+                    UiTheme.Primary,
                     null,
                     "Supplier Purchases",
                     "Record new stock purchases from suppliers.",
@@ -513,7 +513,7 @@ namespace DalriZo.Forms
             flpWorkspace.Controls.Clear();
             flpWorkspace.Controls.Add(
                 CreateLauncherCard(
-                    Color.FromArgb(25,118,210),
+                    UiTheme.Primary,
                     null,
                     "Sales Reports",
                     "View sales reports, analytics and business performance.",
@@ -562,7 +562,7 @@ namespace DalriZo.Forms
             flpWorkspace.Controls.Clear();
             flpWorkspace.Controls.Add(
                 CreateLauncherCard(
-                    Color.FromArgb(25,118,210),
+                    UiTheme.Primary,
                     null,
                     "Shop Settings",
                     "Configure business information, taxes and receipt settings.",
@@ -641,7 +641,7 @@ namespace DalriZo.Forms
             flpWorkspace.Controls.Clear();
             flpWorkspace.Controls.Add(
                 CreateLauncherCard(
-                    Color.FromArgb(25,118,210),
+                    UiTheme.Primary,
                     null,
                     "About Software",
                     "View software information, version details and licensing.",
@@ -1446,7 +1446,7 @@ namespace DalriZo.Forms
                 button.FlatStyle = FlatStyle.Flat;
                 button.FlatAppearance.BorderSize = 0;
 
-                button.BackColor = Color.FromArgb(21, 97, 95);
+                button.BackColor = _navNormalColor;
                 button.ForeColor = Color.White;
 
                 button.Font = new Font(
