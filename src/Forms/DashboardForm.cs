@@ -18,8 +18,8 @@ namespace DalriZo.Forms
     public class DashboardForm : Form
     {
         /// <summary>
-        /// A product at or below this many units counts as low stock. Nothing in the program
-        /// defines a threshold (no setting, no column), so this is a plain constant.
+        /// A product at or below this many units counts as low stock. No setting or column holds a
+        /// threshold, so this is a plain constant, the same value StockForm uses.
         /// </summary>
         private const int LowStockThreshold = 5;
 
