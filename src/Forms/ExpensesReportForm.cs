@@ -137,7 +137,7 @@ namespace DalriZo.Forms
                 return;
             }
 
-            // Capture UI-bound values before any background work (UI thread only).
+            // The header texts of the visible columns, in column order.
             var headers = dgvExpenses.Columns.Cast<DataGridViewColumn>()
                 .Where(c => c.Visible)
                 .Select(c => c.HeaderText)
