@@ -128,7 +128,7 @@ namespace DalriZo.Services
         {
             using var conn = Database.GetConnection();
 
-            using var scope = conn.BeginTransaction();
+            using var transaction = conn.BeginTransaction();
 
             try
             {
@@ -137,13 +137,13 @@ namespace DalriZo.Services
 SELECT COUNT(1)
 FROM SaleItems
 WHERE ProductId = @Id;
-", new { Id = productId }, transaction: scope);
+", new { Id = productId }, transaction: transaction);
 
                 var unpaidHistoryCount = conn.ExecuteScalar<int>(@"
 SELECT COUNT(1)
 FROM UnpaidSaleItems
 WHERE ProductId = @Id;
-", new { Id = productId }, transaction: scope);
+", new { Id = productId }, transaction: transaction);
 
                 if (historyCount > 0 || unpaidHistoryCount > 0)
                 {
@@ -156,7 +156,7 @@ WHERE ProductId = @Id;
 SELECT DISTINCT MovementType
 FROM StockMovements
 WHERE ProductId = @ProductId;
-", new { ProductId = productId }, transaction: scope).ToList();
+", new { ProductId = productId }, transaction: transaction).ToList();
 
                 // With no movement history the row is deleted without reading it first, so an Id
                 // that matches no product commits without error.
@@ -165,9 +165,9 @@ WHERE ProductId = @ProductId;
                     conn.Execute(@"
 DELETE FROM Products
 WHERE Id = @Id;
-", new { Id = productId }, transaction: scope);
+", new { Id = productId }, transaction: transaction);
 
-                    scope.Commit();
+                    transaction.Commit();
                     return;
                 }
 
@@ -189,7 +189,7 @@ WHERE Id = @Id;
 SELECT Stock
 FROM Products
 WHERE Id = @ProductId;
-", new { ProductId = productId }, transaction: scope);
+", new { ProductId = productId }, transaction: transaction);
 
                 if (currentStock == null)
                 {
@@ -213,7 +213,7 @@ WHERE Id = @ProductId;
                     // of 12 is passed as -12.
                     StockMovementService.ApplyMovement(
                         conn,
-                        scope,
+                        transaction,
                         productId,
                         -currentStock.Value,
                         "IMPORT_REVERSAL",
@@ -229,9 +229,9 @@ WHERE Id = @ProductId;
                 conn.Execute(@"
 DELETE FROM Products
 WHERE Id = @Id;
-", new { Id = productId }, transaction: scope);
+", new { Id = productId }, transaction: transaction);
 
-                scope.Commit();
+                transaction.Commit();
             }
             catch
             {
@@ -239,7 +239,7 @@ WHERE Id = @Id;
                 // replace the exception that caused it.
                 try
                 {
-                    scope.Rollback();
+                    transaction.Rollback();
                 }
                 catch
                 {
