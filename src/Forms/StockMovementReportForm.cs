@@ -515,10 +515,10 @@ namespace DalriZo.Forms
         {
             try
             {
-                IEnumerable<dynamic> issues =
+                IEnumerable<dynamic> reconciliationRows =
                     StockMovementService.ReconcileStock();
 
-                var mismatchCount = issues.Count(x => Convert.ToInt32(x.Difference) != 0);
+                var mismatchCount = reconciliationRows.Count(x => Convert.ToInt32(x.Difference) != 0);
 
                 if (mismatchCount == 0)
                 {
