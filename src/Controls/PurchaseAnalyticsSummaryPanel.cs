@@ -2,7 +2,7 @@
  * Shows key-figure cards that wrap onto new lines and share one computed width. SetCards discards
  * the current cards, creates a SummaryCard for each data item and hands each one to
  * SummaryContainer, whose FlowLayoutPanel does the wrapping. PerformResponsiveLayout recomputes
- * the card width from the container's client width whenever cards are added or when the outer
+ * the card width from the flow panel's client width whenever cards are added or when the outer
  * panel, its font or the flow panel changes. _cards tracks the same cards for theming, so
  * RefreshTheme restyles them without touching layout.
  */
