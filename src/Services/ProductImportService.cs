@@ -71,7 +71,7 @@ namespace DalriZo.Services
             int updated = 0;
             int skipped = 0;
             // One tag for the whole run, IMP- followed by local date and time to the second; every
-            // stock movement of this run carries it as its reference and in its notes.
+            // stock movement of this run carries it as its reference and in its remarks.
             string importBatch = "IMP-" + DateTime.Now.ToString("yyyyMMdd-HHmmss");
 
             using var connection = Database.GetConnection();
