@@ -2,6 +2,8 @@
  * Holds the colours and fonts of the purchase analytics screen and styles its page titles,
  * section titles and separators. The fonts are shared by many labels and are never disposed.
  */
+using DalriZo.UI;
+
 namespace DalriZo.Helpers
 {
     public static class PurchaseAnalyticsTheme
@@ -24,7 +26,7 @@ namespace DalriZo.Helpers
         /// <summary>
         /// Brand blue for the selected entry, icons and card values.
         /// </summary>
-        public static Color BrandPrimary { get; } = Color.FromArgb(25, 118, 210);
+        public static Color BrandPrimary { get; } = UiTheme.Primary;
 
         /// <summary>
         /// Dark text of unselected sidebar entries and titles.
