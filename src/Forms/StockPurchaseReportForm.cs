@@ -13,6 +13,7 @@ using System.Linq;
 using System.Windows.Forms;
 using DalriZo.Models;
 using DalriZo.Services;
+using DalriZo.UI;
 
 namespace DalriZo.Forms;
 
@@ -300,7 +301,7 @@ public class StockPurchaseReportForm : Form
         btnExport.UseVisualStyleBackColor = false;
         btnExport.Click += btnExport_Click;
 
-        lblTotal.Font = new Font("Segoe UI", 11f, FontStyle.Bold);
+        lblTotal.Font = UiTheme.FontBigTotal;
         lblTotal.Location = new Point(20, 420);
         lblTotal.Name = "lblTotal";
         lblTotal.Size = new Size(400, 30);
