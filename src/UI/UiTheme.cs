@@ -1,5 +1,5 @@
 /*
- * Holds the shared fonts and colours of the report screens. The values are created once and
+ * Holds the fonts and colours that the program's screens share. The values are created once and
  * shared by many controls, so they are never disposed.
  */
 namespace DalriZo.UI
