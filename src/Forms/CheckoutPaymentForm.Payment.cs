@@ -158,7 +158,6 @@ namespace DalriZo.Forms
                     else
                         CalculateMpesaPayment();
                     UpdatePaymentSummary();
-                    UpdatePaymentSummary();
                     // Locking comes last, after the figures are final, so the read-only amount
                     // boxes hold the settled values.
                     LockSuccessfulStkPayment();

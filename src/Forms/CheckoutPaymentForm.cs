@@ -342,7 +342,7 @@ namespace DalriZo.Forms
             _cart = cart;
             _subTotal = subTotal;
             _discount = discount;
-            _grandTotal = _grandTotal = grandTotal;
+            _grandTotal = grandTotal;
             _paymentBalance = grandTotal;
             _userId = userId;
             _customerId = customerId;
