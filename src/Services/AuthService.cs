@@ -66,7 +66,7 @@ namespace DalriZo.Services
                         user.BusinessProfileCompleted
                     });
             }
-            catch (SqliteException ex) when (ex.SqliteErrorCode == 19)
+            catch (SqliteException ex) when (ex.SqliteErrorCode == SQLitePCL.raw.SQLITE_CONSTRAINT)
             {
                 throw new InvalidOperationException("This user name is already taken.");
             }

@@ -127,7 +127,7 @@ namespace DalriZo.Services
             {
                 connection.Execute(sql, parameters);
             }
-            catch (SqliteException ex) when (ex.SqliteErrorCode == 19)
+            catch (SqliteException ex) when (ex.SqliteErrorCode == SQLitePCL.raw.SQLITE_CONSTRAINT)
             {
                 throw new InvalidOperationException("Another customer already has this phone number.");
             }
