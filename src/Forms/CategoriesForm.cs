@@ -55,7 +55,7 @@ namespace DalriZo.Forms
                 txtCategoryName.Clear();
                 LoadCategories();
             }
-            catch (Microsoft.Data.Sqlite.SqliteException ex) when (ex.SqliteErrorCode == 19)
+            catch (Microsoft.Data.Sqlite.SqliteException ex) when (ex.SqliteErrorCode == SQLitePCL.raw.SQLITE_CONSTRAINT)
             {
                 CustomMessageBox.ShowBox(
                     "Duplicate Category",

@@ -46,7 +46,7 @@ namespace DalriZo.Services
 
                 return true;
             }
-            catch (SqliteException ex) when (ex.SqliteErrorCode == 19)
+            catch (SqliteException ex) when (ex.SqliteErrorCode == SQLitePCL.raw.SQLITE_CONSTRAINT)
 
             {
                 return false;
@@ -85,7 +85,7 @@ namespace DalriZo.Services
 
                 return c.ExecuteScalar<int>(sql, product);
             }
-            catch (SqliteException ex) when (ex.SqliteErrorCode == 19)
+            catch (SqliteException ex) when (ex.SqliteErrorCode == SQLitePCL.raw.SQLITE_CONSTRAINT)
             {
                 return 0;
             }
